@@ -1,0 +1,11 @@
+/*
+ * Destroys the animated object as soon as the animator leaves this state.
+ */
+using UnityEngine;
+
+public class BubbleFinishBehavior : StateMachineBehaviour {
+
+    override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+        Destroy(animator.gameObject);
+    }
+}

@@ -1,0 +1,14 @@
+/*
+ * On entering this state, calls EnterDrop on the PetController attached to the animated object.
+ */
+using UnityEngine;
+
+public class PetDropBehavior : StateMachineBehaviour {
+
+    override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
+
+        PetController ctr = animator.gameObject.GetComponent<PetController>();
+        ctr.EnterDrop();
+    }
+
+}
