@@ -69,6 +69,7 @@ public class HandController : MonoBehaviour {
 	private void LateUpdate() {
 		if (followCamera) {
 			transform.position -= cameraBasePos - cameraTf.position;
+			cameraBasePos = cameraTf.position;
 		} else if (targetType != NONE) {
 			float x = GetTargetPos();
 			var position = transform.position;

@@ -58,7 +58,7 @@ public class HintController : ClickHandler {
 		hashtable.Add("easetype", "linear");
 		iTween.MoveTo(gameObject, hashtable);
 
-		Invoke("PlayAnimation", 0.9f);
+		Invoke("PlayBulbAnimation", 0.9f);
 	}
 
 	public void Disable(CharacterType type) {

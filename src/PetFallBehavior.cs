@@ -1,6 +1,5 @@
 /*
- * On entering this state, calls EnterDrop on the PetController, the same call the drop state
- * makes.
+ * On entering this state, calls EnterFall on the PetController attached to the animated object.
  */
 using UnityEngine;
 
@@ -9,6 +8,6 @@ public class PetFallBehavior : StateMachineBehaviour {
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 
         PetController ctr = animator.gameObject.GetComponent<PetController>();
-        ctr.EnterDrop();
+        ctr.EnterFall();
     }
 }
