@@ -1,0 +1,91 @@
+// Job 11: the camera follows the boy inside the level's limits, moves on request and shakes.
+using UnityEngine;
+using Xunit;
+
+public class CameraTests : GameTest
+{
+    CameraController Cam => Camera.main.GetComponent<CameraController>();
+    float X => Camera.main.transform.position.x;
+
+    void Enter()
+    {
+        Start("Level2");
+        RunUntil(() => Boy.IsIdle());
+    }
+
+    [Fact]
+    public void CameraFollowsTheWalkingBoyInsideTheLevelsLimits()
+    {
+        Enter();
+        Click(4, -6.8f);
+        float ahead = float.MinValue;
+        RunUntil(() => { ahead = Mathf.Max(ahead, X - Boy.charaSmoothPosition); return Boy.IsIdle(); });
+        Assert.True(ahead > 0, "leads in the walk direction");
+        Run(3);
+        Assert.Equal(Boy.charaPosition, X, 1);
+        Click(30, -6.8f);
+        RunUntil(() => Boy.IsIdle());
+        Run(3);
+        Assert.Equal(8, X, 2);
+        Click(-30, -6.8f);
+        RunUntil(() => Boy.IsIdle());
+        Run(3);
+        Assert.Equal(0, X, 2);
+    }
+
+    [Fact]
+    public void MoveToArrivesInTheTimeItReturnsAndStaysFixed()
+    {
+        Enter();
+        float time = Cam.MoveTo(5);
+        Assert.Equal(5 / (1.075f * 2.5f), time, 3);
+        Run(time - 0.1f);
+        Assert.NotEqual(5, X);
+        Run(0.2f);
+        Assert.Equal(5, X);
+        Click(-10, -6.8f);
+        Run(3);
+        Assert.Equal(5, X);
+
+        time = Cam.MoveToPlayer();
+        Run(time + 0.1f);
+        Assert.Equal(Mathf.Clamp(Boy.charaSmoothPosition, 0, 8), X, 3);
+        Cam.FixCamera(false);
+        Cam.SetPosition(6);
+        Cam.FollowPlayerImmediately();
+        Assert.Equal(Mathf.Clamp(Boy.charaPosition, 0, 8), X, 3);
+    }
+
+    [Fact]
+    public void ShakeMovesAroundAndStopPutsItBack()
+    {
+        Enter();
+        Vector3 start = Camera.main.transform.position;
+        Cam.StartShake();
+        float farthest = 0;
+        for (int i = 0; i < 30; i++)
+        {
+            Host.Step();
+            farthest = Mathf.Max(farthest, (Camera.main.transform.position - start).magnitude);
+        }
+        Assert.InRange(farthest, 0.01f, 0.121f);
+        Cam.StopShake();
+        Run(0.5f);
+        Assert.Equal(start, Camera.main.transform.position);
+    }
+
+    [Fact]
+    public void SkyAndMoveWithCameraFollowTheCameraAtTheirSpeed()
+    {
+        Enter();
+        var sky = new GameObject("sky").AddComponent<SkyBehavior>();
+        sky.speed = 0.5f;
+        var hill = new GameObject("hill").AddComponent<MoveWithCamera>();
+        hill.speed = 0.25f;
+        Cam.FixCamera(true);
+        Cam.SetPosition(4);
+        Host.Step();
+        Assert.Equal(2, sky.transform.position.x, 3);
+        Assert.Equal(1, hill.transform.position.x, 3);
+    }
+}
