@@ -162,7 +162,7 @@ public class LevelManagerLevelIntro : LevelManager
     {
         int levelCount = GameManager.instance.LevelProgress;
 
-        for (int i = 0; i < levelCount; ++i)
+        for (int i = 0; i < levelCount && i < buttonList.Count; ++i)
         {
             buttonList[i].ShowCollider(true);
         }
