@@ -167,7 +167,7 @@ public class WallPaintingBehavior : MonoBehaviour {
 
 					if (isLastPainting) {
 						if ((player.IsFacingRight() && player.charaPosition >= 10.76f) ||
-						(!player.IsFacingRight() && player.charaHeight <= 9.8f)) {
+						(!player.IsFacingRight() && player.charaPosition <= 9.8f)) {
 							player.Flip();
 						}
 					}

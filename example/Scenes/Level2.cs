@@ -25,11 +25,20 @@ public static class Level2Scene
         GameObject lantern = Obj("lantern", 0, -3.5f, chain.transform, BackgroundObject);
         lantern.Art(1.2f, 1.6f, 3);
         CircleCollider2D lanternCollider = lantern.Circle(0.7f, false);
+        lantern.Anim(new RuntimeAnimatorController("LanternFlicker").State("Flicker", 6 * Controllers.Frame, true));
         ObjectState lanternState = lantern.Add<ObjectState>(s => s.defaultActive = true);
         lantern.Add<ClickHandlerEnableObject>(c =>
         {
             c.needPlayerBeClose = true; c.activeRange = 1; c.interactiveAnim = "InteractiveHandRise";
-            c.defaultActive = true; c.enableRenderer = false;
+            c.defaultActive = true; c.enableRenderer = false; c.enableAnimator = true;
+        });
+        // The lantern's glow dims when it goes out.
+        GameObject glow = Obj("lantern glow", 0, 0, lantern.transform);
+        glow.Art(4, 4, 2);
+        glow.Add<SatisfiedHandlerChangeColor>(h =>
+        {
+            h.targets = new List<GameObject> { lantern }; h.useActive = true;
+            h.activeColor = new Color(1, 0.9f, 0.6f, 0.5f); h.inactiveColor = Color.clear;
         });
 
         GameObject stove = Obj("stove", -3, -4.5f, layer: BackgroundObject);
@@ -85,6 +94,14 @@ public static class Level2Scene
         door.Anim(Controllers.OneShot("DoorOpen", "Activate", 12 * Controllers.Frame));
         ObjectState doorState = door.Add<ObjectState>();
         door.Add<ClickHandlerExit>(c => { c.needPlayerBeClose = true; c.targetPosOffset = -1.5f; c.activeRange = 0.6f; c.target = door; });
+        // The lock on the door hides once both dials are satisfied.
+        GameObject doorLock = Obj("lock", 0, 0.5f, door.transform);
+        doorLock.Art(0.8f, 0.8f, 3);
+        doorLock.Add<SatisfiedHandlerEnableObject>(h =>
+        {
+            h.targets = new List<GameObject> { rabbit.gameObject, cat.gameObject }; h.useSatisfied = true;
+            h.useInverseValue = true; h.enableRenderer = true;
+        });
         GameObject pass = Obj("pass", 16.5f, -1, active: false);
         pass.Art(2, 2, 6);
 
