@@ -242,7 +242,7 @@ public class GameManager : MonoBehaviour {
 		if( null != target ) {
 			PetClickHandler click = FindPetClickScriptInList( target );
 			if( click ) {
-				HandleObjectClickForPet( click, petIndex );
+				click.HandleClick();
 			}
 
 			petTargetList[ petIndex ] = null;
