@@ -47,6 +47,7 @@ public class StoryboardBehavior : MonoBehaviour {
 	void Update () {
 
 		if (Input.GetKeyDown(KeyCode.S) && isPlaying) {
+			CancelInvoke("PlayCut");
 			callback();
 			gameObject.SetActive(false);
 
