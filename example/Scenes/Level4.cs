@@ -14,15 +14,16 @@ public static class Level4Scene
     {
         Common.Manager();
         Common.Camera();
-        ScreenFader fader = Common.Fader();
         var material = new Material(Shader.Find("Wall Combine"));
 
+        // Boy and pet Start before the manager; it is set on them at the end.
         PlayerController boy = Common.Boy(-11, null);
         boy.gameObject.Add<CombineTexture>(c => { c.material = material; c.index = 2; });
         PetController pet = Common.Pet(-10, -5.6f, null, boy);
         pet.GetComponent<Rigidbody2D>().gravityScale = 3;
         Common.SwitchButton();
 
+        // Falls and drops end below the pet's built height; it rests a little lower on the ground.
         Obj("ground", 0, -7.35f).Box(60, 1);
         GameObject edge = Obj("shadowCollider", 0, Ledge - 1.02f);
         edge.Add<EdgeCollider2D>(e => { e.points = new[] { new Vector2(-15, 0), new Vector2(15, 0) }; e.enabled = false; });
@@ -33,7 +34,6 @@ public static class Level4Scene
         shadow.Add<PlayerShadowBehavior>(s =>
         {
             s.player = boy.gameObject;
-            s.material = material;
             s.iSprite = Blank("shadow idle", 5.72f, 5.4f);
             s.ssSprites = Frames("shadow small step", 3);
             s.i2wSprites = Frames("shadow idle to walk", 2);
@@ -138,11 +138,11 @@ public static class Level4Scene
         {
             m.cameraMinPos = 0; m.cameraMaxPos = 0;
             m.playerMinPos = -6; m.playerMaxPos = 10; m.petMinPos = -8; m.petMaxPos = 8;
-            m.player = boy; m.screenFader = fader;
+            m.player = boy;
             m.petObj = pet.gameObject;
             m.playerShadow = shadow.Add<EdgeDetectorBehavior>(d => d.obj = pet.gameObject);
             m.warningArea = warning; m.unicornHorn = hornScript; m.shadowCollider = edge;
-            m.bird = bird; m.thorn = thorn; m.drawers = drawers;
+            m.drawers = drawers;
             m.shadowMask = Blank("shadow mask", 20.48f, 15.36f); m.material = material;
             m.showShadowMinPos = -3; m.showShadowMaxPos = 7;
         });

@@ -13,6 +13,7 @@ public static class Level5Scene
         Common.Manager();
         Common.Camera();
         ScreenFader fader = Common.Fader();
+        // Boy and pet Start before the manager; it is set on them at the end.
         PlayerController boy = Common.Boy(-4, null);
         PetController pet = Common.Pet(5.5f, -5.6f, null, boy);
         pet.gameObject.SetActive(false);
