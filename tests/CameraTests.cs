@@ -7,16 +7,10 @@ public class CameraTests : GameTest
     CameraController Cam => Camera.main.GetComponent<CameraController>();
     float X => Camera.main.transform.position.x;
 
-    void Enter()
-    {
-        Start("Level2");
-        RunUntil(() => Boy.IsIdle());
-    }
-
     [Fact]
     public void CameraFollowsTheWalkingBoyInsideTheLevelsLimits()
     {
-        Enter();
+        StartIdle("Level2");
         Click(4, -6.8f);
         float ahead = float.MinValue;
         RunUntil(() => { ahead = Mathf.Max(ahead, X - Boy.charaSmoothPosition); return Boy.IsIdle(); });
@@ -36,7 +30,7 @@ public class CameraTests : GameTest
     [Fact]
     public void MoveToArrivesInTheTimeItReturnsAndStaysFixed()
     {
-        Enter();
+        StartIdle("Level2");
         float time = Cam.MoveTo(5);
         Assert.Equal(5 / (1.075f * 2.5f), time, 3);
         Run(time - 0.1f);
@@ -59,7 +53,7 @@ public class CameraTests : GameTest
     [Fact]
     public void ShakeMovesAroundAndStopPutsItBack()
     {
-        Enter();
+        StartIdle("Level2");
         Vector3 start = Camera.main.transform.position;
         Cam.StartShake();
         float farthest = 0;
@@ -77,7 +71,7 @@ public class CameraTests : GameTest
     [Fact]
     public void SkyAndMoveWithCameraFollowTheCameraAtTheirSpeed()
     {
-        Enter();
+        StartIdle("Level2");
         var sky = new GameObject("sky").AddComponent<SkyBehavior>();
         sky.speed = 0.5f;
         var hill = new GameObject("hill").AddComponent<MoveWithCamera>();

@@ -29,6 +29,16 @@ public abstract class GameTest : IDisposable
         Host.Step();
     }
 
+    // Starts at a scene and waits until the boy stands idle, having walked in.
+    protected void StartIdle(string scene)
+    {
+        Start(scene);
+        RunUntil(() => Boy.IsIdle());
+    }
+
+    // The clip the object's animator plays.
+    protected static string ClipOf(Component c) => c.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
+
     protected static void Run(float seconds) => Host.Run(seconds);
 
     protected static void Click(float x, float y)

@@ -10,7 +10,7 @@ public class Level4Tests : GameTest
     LevelManagerLevel4 Level => (LevelManagerLevel4)Game.levelManager;
 
     static bool Exists(string name) => GameObject.Find(name) != null;
-    static string State(string name) => Find<Animator>(name).GetCurrentAnimatorClipInfo(0)[0].clip.name;
+    static string State(string name) => ClipOf(Find<Animator>(name));
     void SelectPet() => Click(Pet.charaPosition, Pet.charaHeight + 0.2f);
     void Trigger(string name) => Level.OnEnemyTrigger(Find<EnemyTriggerBehavior>(name));
 

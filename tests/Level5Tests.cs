@@ -10,7 +10,7 @@ public class Level5Tests : GameTest
     PetController Pet => Level.pet.GetComponent<PetController>();
 
     static bool Exists(string name) => GameObject.Find(name) != null;
-    static string State(string name) => Find<Animator>(name).GetCurrentAnimatorClipInfo(0)[0].clip.name;
+    static string State(string name) => ClipOf(Find<Animator>(name));
 
     // Waits for the boy, then clicks the broken stuff and runs until the movie plays.
     void PlayStory()

@@ -4,20 +4,12 @@ using Xunit;
 
 public class ThinkTests : GameTest
 {
-    string Clip => Boy.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
-
-    void Enter()
-    {
-        Start("Level2");
-        RunUntil(() => Boy.IsIdle());
-    }
-
     [Fact]
     public void LockedExitPlaysItsSoundAndTheBoyThinksLockBesideHim()
     {
-        Enter();
+        StartIdle("Level2");
         Click(16.5f, -3.5f);
-        RunUntil(() => Clip == "Think");
+        RunUntil(() => ClipOf(Boy) == "Think");
         Assert.True(Find<AudioSource>("door").isPlaying);
         GameObject bubble = GameObject.Find("bubble(Clone)");
         Assert.Equal(Boy.transform.position + new Vector3(-2.48f, 2.44f, 0), bubble.transform.position);
@@ -33,7 +25,7 @@ public class ThinkTests : GameTest
     [Fact]
     public void BubbleIsMirroredWhenTheBoyFacesLeft()
     {
-        Enter();
+        StartIdle("Level2");
         Click(-20, -6.8f);
         RunUntil(() => Boy.IsIdle());
         Boy.StartThinking(BubbleContentType.LOCK);
@@ -45,7 +37,7 @@ public class ThinkTests : GameTest
     [Fact]
     public void NoneThinksWithoutABubbleAndOnlyFromIdle()
     {
-        Enter();
+        StartIdle("Level2");
         Boy.StartThinking(BubbleContentType.NONE);
         Assert.True(Boy.IsThinking());
         Assert.Null(GameObject.Find("bubble(Clone)"));

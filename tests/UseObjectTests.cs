@@ -6,22 +6,14 @@ public class UseObjectTests : GameTest
 {
     const float Floor = -6.8f;
 
-    string Clip => Boy.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
-
-    void Enter()
-    {
-        Start("Level2");
-        RunUntil(() => Boy.IsIdle());
-    }
-
     [Fact]
     public void ClickOnTheStoveWalksTheBoyThereAndOpensIt()
     {
-        Enter();
+        StartIdle("Level2");
         var stove = Find<ClickHandlerStove>("stove");
         Click(-3, -4.5f);
         Assert.True(Boy.IsMoving());
-        RunUntil(() => stove.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name == "Open");
+        RunUntil(() => ClipOf(stove) == "Open");
         Assert.InRange(Boy.charaPosition, -3 - 1.8f - 0.6f, -3 - 1.8f + 0.6f);
         Assert.True(Boy.IsFacingRight());
         Assert.True(stove.fireSFX.isPlaying);
@@ -31,7 +23,7 @@ public class UseObjectTests : GameTest
     [Fact]
     public void WithinActiveRangeTheClickIsHandledWithoutWalking()
     {
-        Enter();
+        StartIdle("Level2");
         var stove = Find<ClickHandlerStove>("stove");
         Click(-3, -4.5f);
         RunUntil(() => stove.fireSFX.isPlaying);
@@ -44,20 +36,20 @@ public class UseObjectTests : GameTest
     [Fact]
     public void InteractiveAnimationRunsTheClickWhenItEnds()
     {
-        Enter();
+        StartIdle("Level2");
         var rabbit = Find<SpriteRenderer>("rabbit");
         Sprite before = rabbit.sprite;
         Click(1, -3);
-        RunUntil(() => Clip == "InteractiveHandRise");
+        RunUntil(() => ClipOf(Boy) == "InteractiveHandRise");
         Assert.Same(before, rabbit.sprite);
-        RunUntil(() => Clip == "InteractiveHandRiseFinish");
+        RunUntil(() => ClipOf(Boy) == "InteractiveHandRiseFinish");
         Assert.NotSame(before, rabbit.sprite);
     }
 
     [Fact]
     public void PopupOpensAfterTheAnimationAndTheNextClickClosesIt()
     {
-        Enter();
+        StartIdle("Level2");
         GameObject popup = new GameObject("popup");
         popup.SetActive(false);
         Find<ClickHandlerChangeTexture>("rabbit").popup = popup;
@@ -74,7 +66,7 @@ public class UseObjectTests : GameTest
     [Fact]
     public void LockOnFirstClickIgnoresClicksUntilArrival()
     {
-        Enter();
+        StartIdle("Level2");
         var stove = Find<ClickHandlerStove>("stove");
         stove.lockOnFirstClick = true;
         Click(-3, -4.5f);
@@ -89,12 +81,12 @@ public class UseObjectTests : GameTest
     [Fact]
     public void ResponseImmediatelyRunsAtOnceUntilTheBoyActs()
     {
-        Enter();
+        StartIdle("Level2");
         var rabbit = Find<ClickHandlerChangeTexture>("rabbit");
         rabbit.responseImmediately = true;
         float start = Boy.charaPosition;
         Click(1, -3);
-        Assert.Equal("InteractiveHandRise", Clip);
+        Assert.Equal("InteractiveHandRise", ClipOf(Boy));
         Assert.Equal(start, Boy.charaPosition);
         Host.Step();
         Assert.False(rabbit.responseImmediately);
@@ -103,19 +95,19 @@ public class UseObjectTests : GameTest
     [Fact]
     public void AttractPlayerMakesTheBoyLookAtIt()
     {
-        Enter();
+        StartIdle("Level2");
         var stove = Find<ClickHandlerStove>("stove");
         stove.responseImmediately = true;
         stove.attractPlayer = true;
         Click(-3, -4.5f);
         Assert.True(stove.fireSFX.isPlaying);
-        RunUntil(() => Clip == "LookSide");
+        RunUntil(() => ClipOf(Boy) == "LookSide");
     }
 
     [Fact]
     public void TwinIsClickedWithItAndFixedPositionPlacesTheBoy()
     {
-        Enter();
+        StartIdle("Level2");
         var rabbit = Find<ClickHandlerChangeTexture>("rabbit");
         var cat = Find<SpriteRenderer>("cat");
         Sprite catBefore = cat.sprite;
@@ -130,7 +122,7 @@ public class UseObjectTests : GameTest
     [Fact]
     public void CallLevelMangerCallsTheLevelsMethodByName()
     {
-        Enter();
+        StartIdle("Level2");
         Click(7, -2.5f);
         RunUntil(() => !Boy.GetComponent<SpriteRenderer>().enabled);
         Assert.True(Find<SpriteRenderer>("pull handle").enabled);

@@ -7,21 +7,13 @@ public class WalkTests : GameTest
 {
     const float Floor = -6.8f;
 
-    string Clip => Boy.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
-
-    void Enter()
-    {
-        Start("Level2");
-        RunUntil(() => Boy.IsIdle());
-    }
-
     [Fact]
     public void ClickOnTheFloorWalksTheBoyThroughTheWalkCycle()
     {
-        Enter();
+        StartIdle("Level2");
         Click(3, Floor);
         var clips = new List<string>();
-        RunUntil(() => { if (!clips.Contains(Clip)) clips.Add(Clip); return Boy.IsIdle(); });
+        RunUntil(() => { if (!clips.Contains(ClipOf(Boy))) clips.Add(ClipOf(Boy)); return Boy.IsIdle(); });
         Assert.Equal(new[] { "IdleToWalk", "Walk" }, clips.GetRange(0, 2));
         Assert.StartsWith("WalkToIdle_", clips[2]);
         Assert.Equal("Idle", clips[3]);
@@ -35,10 +27,10 @@ public class WalkTests : GameTest
     [InlineData(1.2f, "IdleToWalk", 1.82f)]
     public void StepIsChosenByDistance(float distance, string clip, float covered)
     {
-        Enter();
+        StartIdle("Level2");
         float start = Boy.charaPosition;
         Click(start + distance, Floor);
-        Assert.Equal(clip, Clip);
+        Assert.Equal(clip, ClipOf(Boy));
         RunUntil(() => Boy.IsIdle());
         Assert.Equal(start + covered, Boy.charaPosition, 2);
     }
@@ -46,7 +38,7 @@ public class WalkTests : GameTest
     [Fact]
     public void TargetsBehindTurnHimAndTheLevelsBoundsStopHim()
     {
-        Enter();
+        StartIdle("Level2");
         Click(-30, Floor);
         Assert.False(Boy.IsFacingRight());
         RunUntil(() => Boy.IsIdle());
@@ -60,7 +52,7 @@ public class WalkTests : GameTest
     [Fact]
     public void ClickMidWalkRetargetsTheWalk()
     {
-        Enter();
+        StartIdle("Level2");
         Click(10, Floor);
         Run(1);
         Click(-8, Floor);
@@ -72,12 +64,12 @@ public class WalkTests : GameTest
     [Fact]
     public void ClickDuringAStepIsQueuedUntilItEnds()
     {
-        Enter();
+        StartIdle("Level2");
         float start = Boy.charaPosition;
         Click(start + 0.8f, Floor);
         Click(start + 5, Floor);
-        Assert.Equal("SmallStep", Clip);
-        RunUntil(() => Clip == "IdleToWalk");
+        Assert.Equal("SmallStep", ClipOf(Boy));
+        RunUntil(() => ClipOf(Boy) == "IdleToWalk");
         RunUntil(() => Boy.IsIdle());
         Assert.InRange(Boy.charaPosition, start + 4.5f, start + 5.5f);
     }
@@ -85,7 +77,7 @@ public class WalkTests : GameTest
     [Fact]
     public void IdleBoyBlinks()
     {
-        Enter();
-        RunUntil(() => Clip == "Blink", 18);
+        StartIdle("Level2");
+        RunUntil(() => ClipOf(Boy) == "Blink", 18);
     }
 }

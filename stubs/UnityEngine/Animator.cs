@@ -17,7 +17,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public float normalizedTime;
-        public float length;
         internal string stateName;
         public bool IsName(string name) => name == stateName;
     }
@@ -25,7 +24,6 @@ namespace UnityEngine
     public struct AnimatorClipInfo
     {
         public AnimationClip clip;
-        public float weight;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -110,32 +108,24 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 
         public void SetTrigger(string name) => triggers.Add(name);
-        public void ResetTrigger(string name) => triggers.Remove(name);
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
         public void SetInteger(string name, int value) => ints[name] = value;
         public int GetInteger(string name) =>
             ints.TryGetValue(name, out int value) || runtimeAnimatorController != null && runtimeAnimatorController.intDefaults.TryGetValue(name, out value) ? value : 0;
 
-        // Jumps to the state, leaving the current one.
-        public void Play(string stateName)
-        {
-            Begin();
-            if (runtimeAnimatorController != null) Enter(runtimeAnimatorController.Find(stateName));
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Begin();
             if (current == null) return new AnimatorStateInfo();
-            return new AnimatorStateInfo { normalizedTime = stateTime / Length(current), length = current.clip.length, stateName = current.name };
+            return new AnimatorStateInfo { normalizedTime = stateTime / Length(current), stateName = current.name };
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             Begin();
             if (current == null) return new AnimatorClipInfo[0];
-            return new[] { new AnimatorClipInfo { clip = current.clip, weight = 1 } };
+            return new[] { new AnimatorClipInfo { clip = current.clip } };
         }
 
         static float Length(RuntimeAnimatorController.Node s) => Math.Max(s.clip.length, 1e-4f);

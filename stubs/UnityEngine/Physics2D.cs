@@ -97,8 +97,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
-        public Transform transform => collider ? collider.transform : null;
     }
 
     public static class Physics2D
@@ -110,14 +108,14 @@ namespace UnityEngine
         // mask's layers.
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = ~0)
         {
-            foreach (Collider2D c in CollidersAt(origin, layerMask)) return new RaycastHit2D { collider = c, point = origin };
+            foreach (Collider2D c in CollidersAt(origin, layerMask)) return new RaycastHit2D { collider = c };
             return new RaycastHit2D();
         }
 
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = ~0)
         {
             var hits = new List<RaycastHit2D>();
-            foreach (Collider2D c in CollidersAt(origin, layerMask)) hits.Add(new RaycastHit2D { collider = c, point = origin });
+            foreach (Collider2D c in CollidersAt(origin, layerMask)) hits.Add(new RaycastHit2D { collider = c });
             return hits.ToArray();
         }
 

@@ -97,13 +97,12 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
-    // A movie plays from Play until Stop.
+    // A movie plays from Play on.
     public class MovieTexture : Texture
     {
         public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public class Sprite : Object
@@ -155,7 +154,6 @@ namespace UnityEngine
     {
         public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
         public Rect pixelInset;
-        public Texture texture;
     }
 }
 
