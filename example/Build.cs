@@ -39,8 +39,9 @@ public static class Build
 
     public static AudioClip Clip(string name, float seconds = 1) => AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
 
-    public static AudioSource Sound(this GameObject go, string clip = null, float seconds = 1, bool loop = false) =>
-        go.Add<AudioSource>(s => { s.clip = clip == null ? null : Clip(clip, seconds); s.loop = loop; });
+    // A source that plays on awake only when asked: most are started by a script.
+    public static AudioSource Sound(this GameObject go, string clip = null, float seconds = 1, bool loop = false, bool playOnAwake = false) =>
+        go.Add<AudioSource>(s => { s.clip = clip == null ? null : Clip(clip, seconds); s.loop = loop; s.playOnAwake = playOnAwake; });
 
     public static Animator Anim(this GameObject go, RuntimeAnimatorController controller) =>
         go.Add<Animator>(a => a.runtimeAnimatorController = controller);

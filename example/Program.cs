@@ -1,18 +1,32 @@
 // The start: registers the build's scenes, loads the first and relays typed input at 60 frames
 // a second of game time. Lines: click X Y | hover X Y (world units) | key K (a KeyCode name) |
 // wait S (seconds) | size W H (window pixels). Each line runs its frames and prints one status
-// line. "--prefs FILE" keeps the saved progress in that file.
+// line. A scene's name or build index begins there instead, as the editor plays the open scene;
+// "--prefs FILE" keeps the saved progress in that file.
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 public static class Program
 {
     public static void Main(string[] args)
     {
-        if (args.Length == 2 && args[0] == "--prefs") PlayerPrefs.FilePath = args[1];
         Scenes.Register();
-        Host.Start(0);
+        int first = 0;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--prefs" && i + 1 < args.Length) { PlayerPrefs.FilePath = args[++i]; continue; }
+            first = Host.Scenes.FindIndex(s => s.Name == args[i]);
+            if (first < 0 && int.TryParse(args[i], out int index) && index < Host.Scenes.Count) first = index;
+            if (first < 0)
+            {
+                Console.WriteLine("usage: Example [SCENE] [--prefs FILE]; SCENE is a build index or one of: " +
+                    string.Join(" ", Host.Scenes.Select(s => s.Name)));
+                return;
+            }
+        }
+        Host.Start(first);
         Console.WriteLine(Status());
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -16,7 +16,7 @@ public class ClickHandlerStove : ClickHandler
         animator.SetTrigger(isOpen ? "Close" : "Open");
         isOpen = !isOpen;
 
-        GetComponent<AudioSource>().clip = isOpen ? closeSFX : openSFX;
+        GetComponent<AudioSource>().clip = isOpen ? openSFX : closeSFX;
         if (isOpen)
         {
             fireSFX.Play();

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // On each scene's main camera: StartSplash fades the screen to black over the given seconds,
-// then loads the named scene.
+// then loads the named scene. A splash that has begun runs to its scene; another StartSplash
+// meanwhile does nothing.
 public class SceneLoad : MonoBehaviour {
 
 	GUITexture fader;
@@ -12,6 +13,10 @@ public class SceneLoad : MonoBehaviour {
 
 	public void StartSplash( string scene, float seconds )
 	{
+		if( isSplashing ) {
+			return;
+		}
+
 		sceneName = scene;
 		duration = seconds;
 		elapsed = 0.0f;

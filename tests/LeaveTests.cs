@@ -12,6 +12,7 @@ public class LeaveTests : GameTest
     public void Level2DoorLeadsUpstairsThenToLevel5()
     {
         Start("Level2");
+        Assert.True(Find<AudioSource>("LevelManager").isPlaying);
         Run(2);
         for (int i = 0; i < 2; i++) { Click(1, -3); Run(3); }
         for (int i = 0; i < 3; i++) { Click(4, -3); Run(3); }

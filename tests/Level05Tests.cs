@@ -24,13 +24,17 @@ public class Level05Tests : GameTest
         int count = 0;
         foreach (float x in new[] { -2f, 5, 21, 14 })
         {
+            if (count == 3) Run(5); // the string loop goes round once
             WalkTo(x);
             RunUntil(() => Level.count > count, 10);
             Assert.Equal(++count, Level.count);
         }
         Assert.False(Game.playerAvailable);
         Host.Step();
-        Assert.Equal(2, Object.FindObjectsOfType<AudioSource>().Count(s => s.name == "track(Clone)"));
+        AudioSource[] strings = Object.FindObjectsOfType<AudioSource>().Where(s => s.name == "track(Clone)").ToArray();
+        Assert.Equal(2, strings.Length);
+        // The string loop plays out its last pass until its tail takes over.
+        RunUntil(() => { Assert.True(strings[0].isPlaying || strings[1].isPlaying); return strings[1].isPlaying; });
         RunUntil(() => Camera.main.transform.position.x == 11.31f);
         RunUntil(() => Ratio("sun") >= 1);
         Assert.False(Boy.IsFacingRight());

@@ -131,12 +131,12 @@ public class Level4Tests : GameTest
         Run(0.5f);
         Assert.Equal("Closed", State("drawer 3"));
 
-        Click(Boy.charaPosition, -4);
-        Click(9, -3.8f);
-        RunUntil(() => !Boy.GetComponent<SpriteRenderer>().enabled && Boy.IsIdle());
-        Assert.False(Game.playerAvailable);
+        // The pet leaves first: the boy's walk ends after the splash has begun.
         SelectPet();
         Click(9, -6);
+        RunUntil(() => !Game.petAvailable);
+        Click(Boy.charaPosition, -4);
+        Click(9, -3.8f);
         RunUntil(() => Application.loadedLevelName == "LoadingUpstairs");
         Assert.Equal(8, Game.LevelProgress);
         RunUntil(() => Application.loadedLevelName == "Level6", 15);

@@ -121,6 +121,7 @@ public class PuzzleTests : GameTest
         stove.HandleClick();
         Host.Step();
         Assert.True(InState("stove", "Open") && fire.isPlaying);
+        Assert.Same(stove.openSFX, stove.GetComponent<AudioSource>().clip);
         stove.HandleClick();
         Host.Step();
         Assert.True(InState("stove", "Closed"));

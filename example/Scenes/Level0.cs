@@ -145,7 +145,7 @@ public static class Level0Scene
         level.sfxAudio = Obj("sfx").Sound();
         level.hitLanternSFX = Clip("hit lantern"); level.boyKickSFX = Clip("boy kick");
         level.spikeDisappearSFX = Clip("spike disappear"); level.lightOn = Clip("light on");
-        level.pad = Obj("pad").Sound("pad", 60, true);
+        level.pad = Obj("pad").Sound("pad", 60, true, true);
         level.hand = hand;
     }
 

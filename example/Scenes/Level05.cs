@@ -66,7 +66,7 @@ public static class Level05Scene
             m.sun = sunPainting;
             m.sfxSky = Obj("sky").Sound("sky", 6);
             m.doorOpen = Obj("door open").Sound("door open", 1.5f);
-            m.bgm = manager.Sound("level05 music", 60, true);
+            m.bgm = manager.Sound("level05 music", 60, true, true);
         });
         boy.levelManager = manager.GetComponent<LevelManagerLevel05>();
     }

@@ -106,7 +106,7 @@ public static class Level2Scene
         pass.Art(2, 2, 6);
 
         GameObject manager = Obj("LevelManager");
-        manager.Sound("level2 music", 60, true);
+        manager.Sound("level2 music", 60, true, true);
         var level = manager.Add<LevelManagerLevel2>(m =>
         {
             m.cameraMinPos = 0; m.cameraMaxPos = 8;

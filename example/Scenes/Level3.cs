@@ -72,7 +72,7 @@ public static class Level3Scene
         }
 
         GameObject manager = Obj("LevelManager");
-        manager.Sound("level3 music", 60, true);
+        manager.Sound("level3 music", 60, true, true);
         boy.levelManager = manager.Add<LevelManagerLevel3>(m =>
         {
             m.cameraMinPos = 0; m.cameraMaxPos = 0;

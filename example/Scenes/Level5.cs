@@ -69,7 +69,8 @@ public static class Level5Scene
 
         GameObject manager = Obj("LevelManager");
         manager.Sound("story sound", 45);
-        AudioSource Audio(string name, float seconds, bool loop) => Obj(name, 0, 0, manager.transform).Sound(name, seconds, loop);
+        // The looping music plays from the start; the level starts the rest.
+        AudioSource Audio(string name, float seconds, bool loop) => Obj(name, 0, 0, manager.transform).Sound(name, seconds, loop, loop);
         LevelManagerLevel5 level = manager.Add<LevelManagerLevel5>(m =>
         {
             m.cameraMinPos = 0; m.cameraMaxPos = 4;

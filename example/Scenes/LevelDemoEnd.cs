@@ -26,7 +26,7 @@ public static class LevelDemoEndScene
         link.Box(6, 0.8f);
         link.Add<ClickHandlerLink>(c => c.link = Link);
         GameObject manager = Obj("LevelManager");
-        manager.Sound("demo end music", 30, true);
+        manager.Sound("demo end music", 30, true, true);
         manager.Add<LevelManagerLevelDemoEnd>(m =>
         {
             m.bg = bg; m.thankYou = thankYou; m.pic = pic; m.clickCollider = back; m.screenFader = fader;

@@ -11,7 +11,7 @@ public static class LoadingUpstairsScene
         GameObject climb = Obj("upstairs", 0, -1);
         climb.Anim(new RuntimeAnimatorController("Upstairs").State("Climb", 16 * Controllers.Frame, true));
         GameObject manager = Obj("LevelManager");
-        manager.Sound("loading music", 10, true);
+        manager.Sound("loading music", 10, true, true);
         manager.Add<LevelManagerLoadingUpstairs>(m => m.animation = climb.Art(4, 6, 5));
     }
 }
