@@ -40,6 +40,8 @@ public class IntroTests : GameTest
         Run(1);
         Assert.NotNull(GameObject.Find("title"));
         Assert.True(music.isPlaying);
+        Run(3.7f);
+        Assert.InRange(GameObject.Find("moon").transform.position.y, 3.5f, 4.5f);
     }
 
     [Fact]

@@ -9,6 +9,7 @@ public class Level05Tests : GameTest
     LevelManagerLevel05 Level => (LevelManagerLevel05)Game.levelManager;
 
     static float Ratio(string name) => Find<SpriteRenderer>(name).material.GetFloat("_Ratio");
+    static int Sounds(string name) => Object.FindObjectsOfType<AudioSource>().Count(s => s.name == name);
 
     void WalkTo(float x)
     {
@@ -29,8 +30,10 @@ public class Level05Tests : GameTest
             Assert.Equal(++count, Level.count);
         }
         Assert.False(Game.playerAvailable);
+        // The first two harps were still playing when the next painting turned: they faded and went.
+        Assert.Equal(2, Sounds("harp"));
         Host.Step();
-        Assert.Equal(2, Object.FindObjectsOfType<AudioSource>().Count(s => s.name == "track(Clone)"));
+        Assert.Equal(2, Sounds("track(Clone)"));
         RunUntil(() => Camera.main.transform.position.x == 11.31f);
         RunUntil(() => Ratio("sun") >= 1);
         Assert.False(Boy.IsFacingRight());

@@ -40,6 +40,7 @@ public class Level0Tests : GameTest
         RunUntil(() => Game.playerAvailable, 40);
         Assert.False(Level.moviePlayer.activeSelf);
         Assert.False(Level.fallAnim.gameObject.activeSelf);
+        Assert.Null(GameObject.Find("falling bg"));
         Assert.False(Level.ball.gameObject.activeSelf);
         Assert.True(Boy.GetComponent<SpriteRenderer>().enabled);
         Assert.True(Level.ghost.gameObject.activeSelf);

@@ -44,6 +44,7 @@ public class Level5Tests : GameTest
         Assert.True(Pet.isActiveAndEnabled);
         RunUntil(() => Exists("switch button"));
         RunUntil(() => Exists("switch hand"));
+        Assert.InRange(GameObject.Find("front button").transform.position.x - Level.hand.transform.position.x, 1, 2);
         Assert.True(Game.playerAvailable && Game.petAvailable);
 
         Click(Pet.charaPosition, Pet.charaHeight + 0.2f);

@@ -20,7 +20,13 @@ public static class Level0Scene
         movie.transform.localScale = new Vector3(20.48f, 15.36f, 1);
         movie.Add<MeshRenderer>();
 
-        GameObject fallingBg = Obj("falling bg", -2.72f, 0);
+        GameObject fall = Obj("fall", -2.72f, 8);
+        fall.Art(5.72f, 5.4f, 5);
+        Animator fallAnim = fall.Anim(new RuntimeAnimatorController("Fall").State("Fall", 4 * F, true)
+            .State("StandUp", 18 * F, false, new StandUpBehavior()).State("Stood", F, true)
+            .On("Fall", "StandUp", "Land").After("StandUp", "Stood"));
+        // The falling background and speed lines fall with the boy and go when he has stood up.
+        GameObject fallingBg = Obj("falling bg", 0, 0, fall.transform);
         fallingBg.Art(4, 15.36f, -5);
         GameObject line0 = Obj("speed line 0", 0, 0, fallingBg.transform);
         GameObject line1 = Obj("speed line 1", 0, 0, fallingBg.transform, active: false);
@@ -28,12 +34,6 @@ public static class Level0Scene
         line1.Art(3, 15, -4);
         line0.Add<SpeedLineBehavior>(s => s.nextLine = line1);
         line1.Add<SpeedLineBehavior>(s => s.nextLine = line0);
-
-        GameObject fall = Obj("fall", -2.72f, 8);
-        fall.Art(5.72f, 5.4f, 5);
-        Animator fallAnim = fall.Anim(new RuntimeAnimatorController("Fall").State("Fall", 4 * F, true)
-            .State("StandUp", 18 * F, false, new StandUpBehavior()).State("Stood", F, true)
-            .On("Fall", "StandUp", "Land").After("StandUp", "Stood"));
         GameObject ball = Obj("energy ball", -1.2f, 8, active: false);
         ball.Art(1, 1, 6);
         Animator ballAnim = ball.Anim(new RuntimeAnimatorController("EnergyBall").State("Fall", 4 * F, true)

@@ -13,11 +13,12 @@ public static class Level05Scene
         Common.Camera();
         PlayerController boy = Common.Boy(-10, null);
 
+        // A harp plays on until the next painting turns and fades it out.
         var clips = new Dictionary<string, List<AudioClip>>();
         foreach (var (layer, count) in new[] { ("fade", 4), ("finish", 4), ("harp", 3), ("pad", 3), ("track", 3), ("string", 2) })
         {
             clips[layer] = new List<AudioClip>();
-            for (int i = 0; i < count; i++) clips[layer].Add(Clip(layer + " " + i, 4));
+            for (int i = 0; i < count; i++) clips[layer].Add(Clip(layer + " " + i, layer == "harp" ? 30 : 4));
         }
         float[] at = { -2, 5, 14, 21 };
         for (int i = 0; i < 4; i++)

@@ -18,7 +18,8 @@ public static class Level5Scene
         PetController pet = Common.Pet(5.5f, -5.6f, null, boy);
         pet.gameObject.SetActive(false);
         Common.SwitchButton();
-        HandController hand = Common.Hand("switch hand", 7.9f, 5.9f);
+        // Left of the switch button for the camera at x 4, where the story's end leaves it.
+        HandController hand = Common.Hand("switch hand", 11.9f, 5.9f);
 
         GameObject upstairs = Obj("upstairs", -4, -3, active: false);
         upstairs.Art(4, 6, 5);

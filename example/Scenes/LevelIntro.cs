@@ -21,7 +21,7 @@ public static class LevelIntroScene
         title.Art(10, 2.5f, 5);
         GameObject tower = Obj("tower", -5, -1);
         tower.Art(4, 12, 2);
-        GameObject moon = Obj("moon", 6, 5);
+        GameObject moon = Obj("moon", 6, 3);
         moon.Art(3, 3, 1);
         GameObject figure = Obj("figure", -2, -4);
         figure.Art(2, 3, 3);
