@@ -1,6 +1,7 @@
-// Job 26: the ambient behaviours, each on an object built here, doing over frames what its
-// code says.
+// Job 26: the ambient behaviours, those of Level 2 in its scene and the others each on an
+// object built here, doing over frames what its code says.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Build;
@@ -17,76 +18,60 @@ public class AmbientTests : GameTest
         return go;
     }
 
+    // Level 2: the stove's bubble rises fading in and out, then again from below; the moth floats
+    // up and down; the cloud rises and hides; the floor repeats its board by its width.
     [Fact]
-    public void BubbleRisesFadingInAndOutThenStartsAgainFromBelow()
+    public void Level2BubbleMothCloudAndFloorDoTheirJobs()
     {
-        GameObject bubble = Make("bubble", 1, go => go.Add<BubbleBehavior>(b =>
-        {
-            b.range = 2; b.moveTime = 0.5f; b.vanishRange = 0.5f; b.vanishSpeed = 4; b.startInterval = 0.5f; b.timeInterval = 3;
-        }));
+        Start("Level2");
+        Transform bubble = GameObject.Find("stove bubble 0").transform, moth = GameObject.Find("moth").transform;
+        GameObject cloud = GameObject.Find("cloud 0");
         SpriteRenderer sprite = bubble.GetComponent<SpriteRenderer>();
+        Assert.Equal(new[] { -6f, -2, 2, 6, 10, 14, 18 },
+            Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.name == "floorboard(Clone)").Select(r => r.transform.position.x));
+        Run(0.5f);
+        Assert.Equal(5, moth.position.y, 1);
+        Assert.Equal((-2.8f, 0), (bubble.position.y, sprite.color.a));
+        Run(0.5f);
+        Assert.Equal(4.5f, moth.position.y, 1);
         Run(0.4f);
-        Assert.Equal((1, 0), (bubble.transform.position.y, sprite.color.a));
-        Run(0.6f);
-        Assert.InRange(bubble.transform.position.y, 1.9f, 2.1f);
+        Assert.InRange(bubble.position.y, -2.2f, -1.8f);
         Assert.True(sprite.color.a > 0.9f);
         Run(0.6f);
-        Assert.Equal((1, 0), (bubble.transform.position.y, sprite.color.a));
+        Assert.Equal((-2.8f, 0), (bubble.position.y, sprite.color.a));
         Run(2.5f);
-        Assert.True(bubble.transform.position.y > 1.5f);
+        Assert.True(bubble.position.y > -2.3f);
+        Assert.InRange(cloud.transform.position.y, 5.5f, 8);
+        Run(9);
+        Assert.Equal(8.5f, cloud.transform.position.y, 3);
+        Assert.False(cloud.activeSelf);
     }
 
     [Fact]
-    public void FloatGoesUpAndDownAndFeatherAppearsThenStraightensAndFloats()
+    public void FeatherAppearsThenStraightensAndFloats()
     {
-        Transform floater = Make("float", 0, go => go.Add<FloatBehavior>(f => { f.range = 0.5f; f.moveTime = 1; })).transform;
         Transform feather = Make("feather", 0, go =>
         {
             go.transform.eulerAngles = new Vector3(0, 0, 30);
             go.Add<FeatherBehavior>(f => { f.range = 0.5f; f.moveTime = 1; f.appearDistance = 2; f.appearTime = 0.5f; f.rotateTime = 1 / 60f; });
         }).transform;
         Run(1);
-        Heights(1, 2);
+        Assert.Equal(2, feather.position.y, 1);
         Run(0.55f);
         Assert.Equal(0, feather.eulerAngles.z);
         Run(0.45f);
-        Heights(0, 3);
+        Assert.Equal(3, feather.position.y, 1);
         Run(1);
-        Heights(1, 2);
-
-        void Heights(float floaterY, float featherY)
-        {
-            Assert.Equal(floaterY, floater.position.y, 1);
-            Assert.Equal(featherY, feather.position.y, 1);
-        }
+        Assert.Equal(2, feather.position.y, 1);
     }
 
     [Fact]
-    public void CloudMovesThenHidesAndSpeedLinesHandOnToTheNext()
+    public void SpeedLinesHandOnToTheNext()
     {
-        GameObject cloud = Make("cloud", 0, go => go.Add<CloudBehavior>(c => { c.time = 1; c.delay = 0.5f; c.target = 3; }));
         GameObject second = Obj("line 2", active: false);
         GameObject first = Make("line 1", 0, go => go.Add<SpeedLineBehavior>(s => s.nextLine = second));
         Run(0.1f);
         Assert.Equal((false, true), (first.activeSelf, second.activeSelf));
-        Run(1.3f);
-        Assert.InRange(cloud.transform.position.y, 2, 2.9f);
-        Run(0.2f);
-        Assert.Equal(3, cloud.transform.position.y, 3);
-        Assert.False(cloud.activeSelf);
-    }
-
-    [Fact]
-    public void StripRepeatsItsTileByItsWidth()
-    {
-        GameObject tile = Obj("tile", 1, 2);
-        tile.Art(2.5f, 1);
-        Obj("strip").Add<StripBgBehavior>(s => { s.obj = tile; s.count = 3; });
-        Host.Step();
-        var xs = new List<float>();
-        foreach (SpriteRenderer r in Object.FindObjectsOfType<SpriteRenderer>())
-            if (r.name == "tile(Clone)") xs.Add(r.transform.position.x);
-        Assert.Equal(new[] { 3.5f, 6f, 8.5f }, xs);
     }
 
     [Fact]

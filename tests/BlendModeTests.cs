@@ -10,20 +10,16 @@ using RenderMode = BlendModes.RenderMode;
 public class BlendModeTests : GameTest
 {
     [Fact]
-    public void SpriteAdoptsItsTextureAndGetsTheGrabMaterialBackWhenDisabled()
+    public void LanternGlowAdoptsItsTextureAndGetsTheGrabMaterialBackWhenDisabled()
     {
-        var texture = new Texture2D(4, 4);
-        GameObject glow = Obj("glow", active: false);
-        glow.Art().material = new Material(Shader.Find("Sprites/Default")) { mainTexture = texture };
-        BlendModeEffect effect = glow.Add<BlendModeEffect>();
-        glow.SetActive(true);
-        Assert.Equal("BlendModes/SpriteDefault/BuiltIn/Normal", glow.GetComponent<SpriteRenderer>().sharedMaterial.name);
-        Assert.Same(texture, effect.Texture);
+        Start("Level2");
+        SpriteRenderer glow = Find<SpriteRenderer>("lantern glow");
+        Assert.Equal("BlendModes/SpriteDefault/BuiltIn/Normal", glow.sharedMaterial.name);
+        Assert.Same(glow.sprite.texture, glow.GetComponent<BlendModeEffect>().Texture);
 
-        glow.SetActive(false);
-        Material grab = glow.GetComponent<SpriteRenderer>().sharedMaterial;
-        Assert.Equal("BlendModes/SpriteDefault/Grab/Normal", grab.name);
-        Assert.Same(texture, grab.mainTexture);
+        glow.gameObject.SetActive(false);
+        Assert.Equal("BlendModes/SpriteDefault/Grab/Normal", glow.sharedMaterial.name);
+        Assert.Same(glow.sprite.texture, glow.sharedMaterial.mainTexture);
     }
 
     [Theory]

@@ -69,17 +69,13 @@ public class CameraTests : GameTest
     }
 
     [Fact]
-    public void SkyAndMoveWithCameraFollowTheCameraAtTheirSpeed()
+    public void SkyAndHillsFollowTheCameraAtTheirSpeed()
     {
-        StartIdle("Level2");
-        var sky = new GameObject("sky").AddComponent<SkyBehavior>();
-        sky.speed = 0.5f;
-        var hill = new GameObject("hill").AddComponent<MoveWithCamera>();
-        hill.speed = 0.25f;
+        Start("Level2");
         Cam.FixCamera(true);
         Cam.SetPosition(4);
         Host.Step();
-        Assert.Equal(2, sky.transform.position.x, 3);
-        Assert.Equal(1, hill.transform.position.x, 3);
+        Assert.Equal(3, GameObject.Find("sky").transform.position.x, 3);
+        Assert.Equal(2, GameObject.Find("hills").transform.position.x, 3);
     }
 }

@@ -1,7 +1,9 @@
 // Scene 3, Level 2: the stove and the lantern on its chain, the handle that pulls the chain, the
 // rabbit and cat dials that unlock the door, the wolf tail that lifts the crow, the clock and
-// the ticker. The boy walks in from the left; the door on the right leads on.
+// the ticker. The boy walks in from the left; the door on the right leads on. Behind: the sky and
+// far hills moving with the camera, clouds rising out of the sky, the floor's repeated board.
 using System.Collections.Generic;
+using BlendModes;
 using UnityEngine;
 using static Build;
 
@@ -12,6 +14,22 @@ public static class Level2Scene
         Common.Manager();
         Common.Camera();
         PlayerController boy = Common.Boy(-10, null);
+
+        GameObject sky = Obj("sky", 0, 3);
+        sky.Art(25, 10, -4);
+        sky.Add<SkyBehavior>(s => s.speed = 0.75f);
+        GameObject hills = Obj("hills", 0, -2);
+        hills.Art(29, 5, -2);
+        hills.Add<MoveWithCamera>(m => m.speed = 0.5f);
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject cloud = Obj("cloud " + i, 1 + 8 * i, 5 - i);
+            cloud.Art(3, 1.2f, -3);
+            cloud.Add<CloudBehavior>(c => { c.time = 12 + 4 * i; c.delay = 1 + 2 * i; c.target = 8.5f; });
+        }
+        GameObject board = Obj("floorboard", -10, -7.2f);
+        board.Art(4, 1.2f, -1);
+        Obj("floor").Add<StripBgBehavior>(s => { s.obj = board; s.count = 7; });
 
         GameObject ticker = Obj("ticker", -6, 3);
         ticker.Art(0.4f, 3, 1);
@@ -32,14 +50,19 @@ public static class Level2Scene
             c.needPlayerBeClose = true; c.activeRange = 1; c.interactiveAnim = "InteractiveHandRise";
             c.defaultActive = true; c.enableRenderer = false; c.enableAnimator = true;
         });
-        // The lantern's glow dims when it goes out.
+        // The lantern's glow, drawn through a blend mode, dims when it goes out; a moth floats by.
         GameObject glow = Obj("lantern glow", 0, 0, lantern.transform);
-        glow.Art(4, 4, 2);
+        SpriteRenderer glowArt = glow.Art(4, 4, 2);
+        glowArt.sharedMaterial = new Material(Shader.Find("Sprites/Default")) { mainTexture = glowArt.sprite.texture };
+        glow.Add<BlendModeEffect>();
         glow.Add<SatisfiedHandlerChangeColor>(h =>
         {
             h.targets = new List<GameObject> { lantern }; h.useActive = true;
             h.activeColor = new Color(1, 0.9f, 0.6f, 0.5f); h.inactiveColor = Color.clear;
         });
+        GameObject moth = Obj("moth", 11.5f, 4.5f);
+        moth.Art(0.5f, 0.4f, 4);
+        moth.Add<FloatBehavior>(f => { f.range = 0.25f; f.moveTime = 1; });
 
         GameObject stove = Obj("stove", -3, -4.5f, layer: BackgroundObject);
         stove.Art(2.4f, 3, 2);
@@ -55,6 +78,16 @@ public static class Level2Scene
             c.openSFX = Clip("stove open", 0.5f); c.closeSFX = Clip("stove close", 0.5f);
             c.fireSFX = Obj("fire").Sound("fire", 5, true);
         });
+        // Bubbles rise from the stove, fading in and out.
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject bubble = Obj("stove bubble " + i, -3.4f + 0.8f * i, -2.8f);
+            bubble.Art(0.3f, 0.3f, 3);
+            bubble.Add<BubbleBehavior>(b =>
+            {
+                b.range = 1.5f; b.moveTime = 0.5f; b.vanishRange = 0.5f; b.vanishSpeed = 4; b.startInterval = 1 + 1.5f * i; b.timeInterval = 3;
+            });
+        }
 
         ObjectState rabbit = Dial("rabbit", 1, 2), cat = Dial("cat", 4, 3);
 
