@@ -1,4 +1,4 @@
-// Job 10: hints in Level 6. StartTimer makes the boy or pet 0 play Hint 5 s later and the bulb
+// Job 10: hints in Level 6. The scene's timer makes the boy or pet 0 play Hint 5 s in and the bulb
 // shows over it, clickable once flashing; StartShowingBulb holds the boy with the exclamation
 // mark; moving or selecting hides the hint. The hand bobs over a character once, or in place.
 using UnityEngine;
@@ -9,14 +9,13 @@ public class HintTests : Level6Test
     HintController Hint => Boy.hint;
     bool HintShown => Hint.gameObject.activeSelf;
     bool Clickable => Hint.GetComponent<Collider2D>().enabled;
-    void StartTimer() => Find<HintManager>("hints").StartTimer();
 
     [Fact]
-    public void TimerShowsTheBulbOverPet0WhileTheBoyIsSelected()
+    public void SceneTimerShowsTheBulbOverPet0WhileTheBoyIsSelected()
     {
-        StartLevel6();
-        StartTimer();
-        Run(4.9f);
+        StartLevel6(true);
+        RunUntil(() => ClipOf(Pet(0)) == "PetHint");
+        Assert.InRange(Time.time, 5, 5.1f);
         Assert.False(HintShown);
         RunUntil(() => HintShown);
         Assert.Equal(9, Frame(Pet(0).GetComponent<Animator>(), 17));
@@ -28,12 +27,11 @@ public class HintTests : Level6Test
     }
 
     [Fact]
-    public void TimerShowsTheBulbOverTheBoyWhileAPetIsSelected()
+    public void SceneTimerShowsTheBulbOverTheBoyWhileAPetIsSelected()
     {
-        StartLevel6();
+        StartLevel6(true);
         ClickPet(Pet(0));
         float x = Boy.transform.position.x;
-        StartTimer();
         RunUntil(() => HintShown);
         Assert.Equal(12, Frame(Boy.GetComponent<Animator>(), 33));
         Assert.Equal(x - 1.51f, Boy.transform.position.x, 3);
@@ -68,10 +66,9 @@ public class HintTests : Level6Test
     [InlineData("move the boy")]
     public void HintHidesWhenItsCharacterIsSelectedOrMoves(string action)
     {
-        StartLevel6();
+        StartLevel6(true);
         if (action == "select the boy") ClickPet(Pet(0));
         if (action == "move the boy") Boy.StartShowingBulb();
-        else StartTimer();
         RunUntil(() => HintShown && Boy.IsIdle() && Pet(0).IsIdle());
         if (action == "select the pet") ClickPet(Pet(0));
         else if (action == "select the boy") ClickBoy();

@@ -1,6 +1,7 @@
 // Job 20: Level 4. The pet's layer sets its gravity and movement; enemy triggers open drawers
 // with a bird or a thorn; a hit drops the pet; the boy closes open drawers; in the light the pet
 // falls unless the still boy's shadow covers it; the horn clears the level. Job 6: the pet's exit.
+// Job 8: the stool and ledge show each other on landing, so the pet climbs again after a drop.
 using UnityEngine;
 using Xunit;
 
@@ -13,8 +14,9 @@ public class Level4Tests : GameTest
     static string State(string name) => ClipOf(Find<Animator>(name));
     void SelectPet() => Click(Pet.charaPosition, Pet.charaHeight + 0.2f);
     void Trigger(string name) => Level.OnEnemyTrigger(Find<EnemyTriggerBehavior>(name));
+    void Climb(float y, int layer) { Click(-6.5f, y); RunUntil(() => Pet.charaLayer == layer && Pet.IsIdle()); Run(0.5f); }
 
-    // Both walk in; the boy goes to boyAt (if given), and the pet jumps up to the ledge.
+    // Both walk in; the boy goes to boyAt (if given), and the pet jumps up by the stool to the ledge.
     void PetOnLedge(bool enemies = true, float boyAt = float.NaN)
     {
         Start("Level4");
@@ -22,28 +24,24 @@ public class Level4Tests : GameTest
         Run(3);
         if (!float.IsNaN(boyAt)) { Click(boyAt, -6.8f); Run(3); }
         SelectPet();
-        Click(-6.5f, -0.5f);
-        RunUntil(() => Pet.charaLayer == 6 && Pet.IsIdle());
+        Climb(-3.8f, 3);
+        Climb(-0.5f, 6);
     }
 
     [Fact]
-    public void PetClimbsToTheLedgeWhereABirdFromItsDrawerKnocksItDown()
+    public void PetClimbsToTheLedgeWhereABirdFromItsDrawerKnocksItDownThenClimbsAgain()
     {
         Start("Level4");
         Run(3);
         SelectPet();
-        Click(-6.5f, -3.8f);
-        RunUntil(() => Pet.charaLayer == 3 && Pet.IsIdle());
-        Run(0.5f);
+        Climb(-3.8f, 3);
         Assert.True(Pet.IsMoveDisabled());
         float x = Pet.charaPosition;
         Click(-2, -3.5f);
         Run(1);
         Assert.Equal(x, Pet.charaPosition);
 
-        Click(-6.5f, -0.5f);
-        RunUntil(() => Pet.charaLayer == 6 && Pet.IsIdle());
-        Run(0.5f);
+        Climb(-0.5f, 6);
         Assert.False(Pet.IsMoveDisabled());
         Assert.Equal(3, Pet.GetComponent<Rigidbody2D>().gravityScale);
         Assert.True(Find<EdgeCollider2D>("shadowCollider").enabled);
@@ -58,6 +56,8 @@ public class Level4Tests : GameTest
         Run(0.5f);
         Assert.False(Find<EdgeCollider2D>("shadowCollider").enabled);
         Assert.Equal(-5.85f, Pet.charaHeight, 1);
+        Climb(-3.8f, 3);
+        Climb(-0.5f, 6);
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Job 22: Level 6. The handle spins the note; a pet on the chair is sucked in and spat out with a
 // singing clone; the stand makes the clones sing, seven of them fly away and satisfy the cat
-// statue, whose handle turns until then and which lets the boy leave after.
+// statue, whose handle turns until then and which lets the boy leave after, the pet by its exit.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -11,9 +11,11 @@ public abstract class Level6Test : GameTest
 {
     protected static PetController Pet(int index) => GameManager.instance.GetPet(index);
 
-    protected void StartLevel6()
+    // With its hint manager off unless asked for (its timer shows a hint 5 s in).
+    protected void StartLevel6(bool hint = false)
     {
         Start("Level6");
+        Find<HintManager>("hints").enabled = hint;
         RunUntil(() => Boy.IsIdle() && Pet(0).IsIdle());
     }
 
@@ -166,9 +168,10 @@ public class Level6Tests : Level6Test
     }
 
     [Fact]
-    public void SevenSingersFlyAwayThenTheCatStatueLetsTheBoyLeave()
+    public void SevenSingersFlyAwayThenTheBoyLeavesByTheCatStatueAndThePetByItsExit()
     {
         StartLevel6();
+        Assert.False(Find<Collider2D>("pet exit").enabled);
         for (int i = 0; i < 7; i++) Feed(Pet(0));
         PetController[] clones = Object.FindObjectsOfType<PetController>().Where(p => p.Index > 0).ToArray();
         ClickBoy();
@@ -183,5 +186,11 @@ public class Level6Tests : Level6Test
         RunUntil(() => !Game.playerAvailable);
         Assert.False(Shown("rotate handle"));
         Assert.True(Boy.charaPosition > 10);
+
+        LevelManager level = Game.levelManager;
+        ClickPet(Pet(0));
+        Click(9, -5.7f);
+        RunUntil(() => Game.levelManager && Game.levelManager != level);
+        Assert.Equal(9, Game.LevelProgress);
     }
 }

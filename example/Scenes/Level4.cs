@@ -50,14 +50,15 @@ public static class Level4Scene
         Rigidbody2D pupilBody = pupil.Add<Rigidbody2D>(b => { b.gravityScale = 0; b.mass = 10; });
         eye.Add<EyeballBehavior>(e => { e.player = boy; e.pet = pet; e.animator = eyeAnim; e.rb = pupilBody; e.tf = pupil.transform; });
 
-        // Up from the floor: the stool (layer 3), the ledge (layer 6); landings at x -6.5.
+        // Up from the floor: the stool (layer 3), the ledge (layer 6); landings at x -6.5. Each click
+        // area hides on landing and shows the other, so after any drop the pet climbs again.
         GameObject stool = Obj("stool", -6.5f, -3.8f, layer: PetBackgroundObject);
         stool.Art(1.5f, 1, 1);
         stool.Box(1.5f, 1, 0, 0, true);
-        stool.Add<PetClickHandlerLadder>(l => { l.layer = 3; l.landPos = new Vector2(-7.55f, -0.18f); });
-        GameObject ledge = Obj("ledge", -6.5f, Ledge + 0.5f, layer: PetBackgroundObject);
+        GameObject ledge = Obj("ledge", -6.5f, Ledge + 0.5f, layer: PetBackgroundObject, active: false);
+        stool.Add<PetClickHandlerLadder>(l => { l.layer = 3; l.landPos = new Vector2(-7.55f, -0.18f); l.target = ledge; });
         ledge.Box(2, 1.5f, 0, 0, true);
-        ledge.Add<PetClickHandlerLadder>(l => { l.layer = 6; l.landPos = new Vector2(-7.55f, 3.07f); });
+        ledge.Add<PetClickHandlerLadder>(l => { l.layer = 6; l.landPos = new Vector2(-7.55f, 3.07f); l.target = stool; });
 
         GameObject feather = Prefab("feather", 0.4f, 0.6f, null);
         feather.transform.eulerAngles = new Vector3(0, 0, 30);

@@ -1,7 +1,8 @@
 // Scene 8, Level 6: the piano with its note, sucker and seven tubes, the chair the pet sits on to
 // be sucked in and spat out with a singing clone, the handle that spins the note, the music sheet
 // stand where the boy directs the singers, and the cat statue whose handle turns until the song
-// is right. The boy and pet walk in from the left; the switch button and a hint manager are there.
+// is right, then lets the boy leave; the pet leaves by its exit. The boy and pet walk in from the
+// left; the switch button and a hint manager are there.
 using System.Collections.Generic;
 using UnityEngine;
 using static Build;
@@ -18,7 +19,10 @@ public static class Level6Scene
         PlayerController boy = Common.Boy(-10, null);
         PetController pet = Common.Pet(-11, -5.7f, null, boy);
         Common.SwitchButton();
-        Obj("hints").Add<HintManager>();
+        // The hint manager's clip starts its timer by event as the scene starts.
+        GameObject hints = Obj("hints");
+        hints.Anim(new RuntimeAnimatorController("Hints").State("Start", Controllers.Frame).Event("Start", 0, "StartTimer"));
+        hints.Add<HintManager>();
 
         var parts = new List<GameObject>();
         GameObject piano = Obj("piano", -6, -2);
@@ -101,6 +105,22 @@ public static class Level6Scene
         GameObject door = Obj("right door", 12, -3.5f);
         door.Art(3, 5, 1);
         Animator doorAnim = door.Anim(Controllers.OneShot("DoorMusic", "Music", 24 * Controllers.Frame));
+
+        // The pet's exit at its right limit, open once the cat statue is satisfied.
+        GameObject petLeave = Obj("pet leave", 9.5f, -5.7f, active: false);
+        petLeave.Art(2.4f, 2.2f, 3);
+        petLeave.Anim(new RuntimeAnimatorController("PetLeave").State("Begin", Controllers.Frame)
+            .State("Leave", 12 * Controllers.Frame, false, new PetLeaveBehavior()).After("Begin", "Leave"));
+        GameObject petEdge = Obj("pet edge", 9.5f, -5.7f);
+        petEdge.Box(0.5f, 2, 0, 0, true);
+        GameObject petExit = Obj("pet exit", 9, -5.7f, layer: PetBackgroundObject);
+        petExit.Circle(0.8f, false).isTrigger = true;
+        petExit.Add<ClickHandlerCenterExitForPet>(c =>
+        {
+            c.needPetBeClose = false; c.pet = pet; c.leaveAnim = petLeave;
+            c.leaveCollider = petEdge.Add<EdgeDetectorBehavior>(d => d.obj = pet.gameObject);
+        });
+        petExit.Add<SatisfiedHandlerEnableObject>(s => { s.targets = new List<GameObject> { cat }; s.useSatisfied = true; s.enableCollider = true; });
 
         GameObject manager = Obj("LevelManager");
         var level = manager.Add<LevelManagerLevel6>(m =>
