@@ -44,7 +44,7 @@ public static class Common
         HandController hand = Hand();
         GameObject hint = Obj("hint", 0, 0, layer: UI, active: false);
         hint.Art(1, 1, 20);
-        hint.Circle(0.5f);
+        hint.Circle(0.5f).isTrigger = true; // the bulb takes clicks; falling bodies pass it
         hint.Anim(Controllers.Hint());
         HintController hintController = hint.Add<HintController>();
 
