@@ -108,6 +108,26 @@ public static class Common
         });
     }
 
+    // The pet's exit on its background layer: a click walks the pet out until it touches the edge
+    // half a unit on, where the leave animation (PetLeaveBehavior) takes over. The caller gives
+    // the exit its click area.
+    public static GameObject PetExit(PetController pet, float x, float y)
+    {
+        GameObject leave = Obj("pet leave", x + 0.5f, y, active: false);
+        leave.Art(2.4f, 2.2f, 3);
+        leave.Anim(new RuntimeAnimatorController("PetLeave").State("Begin", Controllers.Frame)
+            .State("Leave", 12 * Controllers.Frame, false, new PetLeaveBehavior()).After("Begin", "Leave"));
+        GameObject edge = Obj("pet edge", x + 0.5f, y);
+        edge.Box(0.5f, 2, 0, 0, true);
+        GameObject exit = Obj("pet exit", x, y, layer: Build.PetBackgroundObject);
+        exit.Add<ClickHandlerCenterExitForPet>(c =>
+        {
+            c.needPetBeClose = false; c.pet = pet; c.leaveAnim = leave;
+            c.leaveCollider = edge.Add<EdgeDetectorBehavior>(d => d.obj = pet.gameObject);
+        });
+        return exit;
+    }
+
     // The switch button at the screen's top right, its front button showing the boy.
     public static SwitchButtonController SwitchButton()
     {

@@ -126,13 +126,8 @@ public static class Level4Scene
         door.Circle(1, false).isTrigger = true;
         door.Add<ClickHandlerCenterExit>(c => { c.player = boy; c.leaveAnim = boyLeave; c.leaveCollider = boyEdge; });
         door.Add<SatisfiedHandlerEnableObject>(s => { s.targets = new List<GameObject> { horn }; s.useSatisfied = true; s.enableCollider = true; });
-        GameObject petLeave = Obj("pet leave", 9.5f, -5.6f, active: false);
-        petLeave.Art(2.4f, 2.2f, 3);
-        petLeave.Anim(Leave("PetLeave", new PetLeaveBehavior()));
-        EdgeDetectorBehavior petEdge = Detector("pet edge", 9.5f, -5.6f, 0.5f, 2, pet.gameObject);
-        GameObject petDoor = Obj("pet door", 9, -5.6f, layer: PetBackgroundObject);
+        GameObject petDoor = Common.PetExit(pet, 9, -5.6f);
         petDoor.Circle(0.8f, false).isTrigger = true;
-        petDoor.Add<ClickHandlerCenterExitForPet>(c => { c.needPetBeClose = false; c.pet = pet; c.leaveAnim = petLeave; c.leaveCollider = petEdge; });
         petDoor.Add<SatisfiedHandlerEnableObject>(s => { s.targets = new List<GameObject> { horn }; s.useSatisfied = true; s.enableCollider = true; });
 
         LevelManagerLevel4 level = Obj("LevelManager").Add<LevelManagerLevel4>(m =>

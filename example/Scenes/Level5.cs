@@ -52,19 +52,7 @@ public static class Level5Scene
         GameObject door = Obj("door", 11, -4.5f, layer: BackgroundObject);
         door.Box(1.5f, 4, 0, 0, true);
         door.Add<ClickHandlerExit>(e => { e.needPlayerBeClose = true; e.activeRange = 0.5f; });
-        GameObject petLeave = Obj("pet leave", 13, -5.6f, active: false);
-        petLeave.Art(2.4f, 2.2f, 3);
-        petLeave.Anim(new RuntimeAnimatorController("PetLeave").State("Begin", Controllers.Frame)
-            .State("Leave", 12 * Controllers.Frame, false, new PetLeaveBehavior()).After("Begin", "Leave"));
-        GameObject petEdge = Obj("pet edge", 13, -5.6f);
-        petEdge.Box(0.5f, 2, 0, 0, true);
-        GameObject petExit = Obj("pet exit", 12.5f, -5.6f, layer: PetBackgroundObject);
-        petExit.Box(1.5f, 1.5f, 0, 0, true);
-        petExit.Add<ClickHandlerCenterExitForPet>(c =>
-        {
-            c.needPetBeClose = false; c.pet = pet; c.leaveAnim = petLeave;
-            c.leaveCollider = petEdge.Add<EdgeDetectorBehavior>(d => d.obj = pet.gameObject);
-        });
+        Common.PetExit(pet, 12.5f, -5.6f).Box(1.5f, 1.5f, 0, 0, true);
 
         StoryboardBehavior storyboard = Storyboard();
 

@@ -107,19 +107,8 @@ public static class Level6Scene
         Animator doorAnim = door.Anim(Controllers.OneShot("DoorMusic", "Music", 24 * Controllers.Frame));
 
         // The pet's exit at its right limit, open once the cat statue is satisfied.
-        GameObject petLeave = Obj("pet leave", 9.5f, -5.7f, active: false);
-        petLeave.Art(2.4f, 2.2f, 3);
-        petLeave.Anim(new RuntimeAnimatorController("PetLeave").State("Begin", Controllers.Frame)
-            .State("Leave", 12 * Controllers.Frame, false, new PetLeaveBehavior()).After("Begin", "Leave"));
-        GameObject petEdge = Obj("pet edge", 9.5f, -5.7f);
-        petEdge.Box(0.5f, 2, 0, 0, true);
-        GameObject petExit = Obj("pet exit", 9, -5.7f, layer: PetBackgroundObject);
+        GameObject petExit = Common.PetExit(pet, 9, -5.7f);
         petExit.Circle(0.8f, false).isTrigger = true;
-        petExit.Add<ClickHandlerCenterExitForPet>(c =>
-        {
-            c.needPetBeClose = false; c.pet = pet; c.leaveAnim = petLeave;
-            c.leaveCollider = petEdge.Add<EdgeDetectorBehavior>(d => d.obj = pet.gameObject);
-        });
         petExit.Add<SatisfiedHandlerEnableObject>(s => { s.targets = new List<GameObject> { cat }; s.useSatisfied = true; s.enableCollider = true; });
 
         GameObject manager = Obj("LevelManager");
