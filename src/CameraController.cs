@@ -56,7 +56,7 @@ public class CameraController : MonoBehaviour {
     public void StopShake() {
         isShaking = false;
         transform.position = originalPos;
-        iTween.Stop();
+        iTween.Stop(gameObject);
     }
 
     public void FixCamera(bool value) {
@@ -117,6 +117,7 @@ public class CameraController : MonoBehaviour {
 
     public void Move(float pos) {
         targetPos = pos + offsetFromPlayer;
+        moveToTargetPos = true;
     }
 
     public void SetPosition(float pos) {

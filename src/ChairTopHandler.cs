@@ -11,6 +11,7 @@ public class ChairTopHandler : MonoBehaviour
     {
         petTf = pet;
         petBasePos = pet.position;
+        basePos = transform.position;
     }
 
     public void RemovePet()

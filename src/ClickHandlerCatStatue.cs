@@ -31,8 +31,9 @@ public class ClickHandlerCatStatue : ClickHandler
         }
     }
 
-    private void Update()
+    protected override void Update()
     {
+        base.Update();
         if (isSatisfied || null == target)
             return;
 

@@ -28,8 +28,9 @@ public class ClickHandlerCenterExit : ClickHandler
         isLeaving = true;
     }
 
-    protected virtual void Update()
+    protected override void Update()
     {
+        base.Update();
         if (isLeaving && leaveCollider.IsTouched())
         {
             Transform anim = leaveAnim.transform;

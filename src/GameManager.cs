@@ -148,6 +148,7 @@ public class GameManager : MonoBehaviour {
 
 	public void SwitchTarget()
 	{
+		bool fromFirstPet = -1 == selectedPet;
 		if( -1 != selectedPet ) {
 			petControllerList[ selectedPet ].SetSelected( false );
 		}
@@ -171,7 +172,7 @@ public class GameManager : MonoBehaviour {
 			switchButton.SetTarget( 1 );
 			switchButton.PlaySwitchSound();
 			player.SetSelected( true );
-		} else {
+		} else if( !fromFirstPet ) {
 			SwitchTarget();
 		}
 	}

@@ -101,7 +101,7 @@ public abstract class LevelManager : MonoBehaviour {
 				fadeInAudioList.Remove( source );
 			}
 		}
-		for( int i=0; i<fadeOutAudioList.Count; ++i ) {
+		for( int i=fadeOutAudioList.Count-1; i>=0; --i ) {
 			AudioSource source = fadeOutAudioList[i];
 			source.volume -= Time.deltaTime * audioFadeRatio;
 			

@@ -446,8 +446,6 @@ public class LevelManagerLevel6 : LevelManager
     {
         isPasswordCorrect = true;
 
-        if (singerList.Count == 7) return;
-
         if (singerList.Count != PASSWORD.Count)
         {
             isPasswordCorrect = false;

@@ -278,7 +278,10 @@ public class PlayerController : MonoBehaviour {
             if(!hasNewTarget) {
                 GameManager.instance.HandlePlayerFinishWalking();
             } else {
-                StartMoving(newEndPos);
+                // A queued target that needs no move ends the walk here.
+                if(!StartMoving(newEndPos)) {
+                    GameManager.instance.HandlePlayerFinishWalking();
+                }
                 hasNewTarget = false;
             }
         } else if(lastState == STATE.HINT) {
@@ -366,9 +369,9 @@ public class PlayerController : MonoBehaviour {
         if(animationState == STATE.MOVING) {
             string name;    int frame, w2iType;    float offsetNow = GetImgOffset(out name, out frame, out w2iType);
             // && binds tighter than ||, so a walk clip only queues when a hand-off frame is
-            // pending. i2w, or a walk with no pending hand-off, falls through and retargets
-            // directly.
-            if("w2i" == name || "ss" == name || "ms" == name || "w" == name && transitionFrame >= 0) {
+            // pending or already passed to the Animator. i2w, or a walk with no hand-off, falls
+            // through and retargets directly.
+            if("w2i" == name || "ss" == name || "ms" == name || "w" == name && (transitionFrame >= 0 || animator.GetInteger("Frame") >= 0)) {
                 // Dealing with mid-air-direction-change
                 newEndPos = targetPos;
                 // EnterIdle starts this target when the current clip finishes.

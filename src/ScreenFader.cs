@@ -22,6 +22,7 @@ public class ScreenFader : MonoBehaviour {
 		guiTexture.enabled = true;
 		guiTexture.pixelInset = new Rect(position.x, position.y, Screen.width, Screen.height);
 		guiTexture.color = Color.clear;
+		fadeIn = false;
 		fadeOut = true;
 		fadeSpeed = 1.0f / time;
 	}

@@ -46,7 +46,7 @@ public class StoryboardBehavior : MonoBehaviour {
 	
 	void Update () {
 
-		if (Input.GetKeyDown(KeyCode.S) && isPlaying) {
+		if (Input.GetKeyDown(KeyCode.S) && isPlaying && !fadeOut) {
 			CancelInvoke("PlayCut");
 			callback();
 			gameObject.SetActive(false);

@@ -92,11 +92,11 @@ public class SwitchButtonController : ClickHandler {
 		frontButton.Controller = this;
 		backButton.Controller = this;
 
+		// make sure switching is enabled, unless the initial target leaves no one to switch to
+		Enable();
+
 		// set intial target type
 		this.SetTarget(SwitchButton.BOY);
-
-		// make sure switching is enabled
-		Enable();
 
 		base.Start();
 	}

@@ -43,6 +43,11 @@ public class Level5Tests : GameTest
         Assert.True(Exists("side stuff"));
         Assert.True(Pet.isActiveAndEnabled);
         RunUntil(() => Exists("switch button"));
+        Run(0.1f);
+        Vector3 button = Find<Collider2D>("switch button").bounds.center;
+        Click(button.x, button.y);
+        Run(0.2f);
+        Assert.Equal(-1, Game.GetSelectedPet());
         RunUntil(() => Exists("switch hand"));
         Assert.InRange(GameObject.Find("front button").transform.position.x - Level.hand.transform.position.x, 1, 2);
         Assert.True(Game.playerAvailable && Game.petAvailable);

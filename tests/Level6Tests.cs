@@ -1,5 +1,5 @@
 // Job 22: Level 6. The handle spins the note; a pet on the chair is sucked in and spat out with a
-// singing clone; the stand makes the clones sing, seven of them fly away and satisfy the cat
+// singing clone; the stand makes the clones sing, seven singing the song fly away and satisfy the cat
 // statue, whose handle turns until then and which lets the boy leave after, the pet by its exit.
 using System.Collections.Generic;
 using System.Linq;
@@ -75,6 +75,11 @@ public class Level6Tests : Level6Test
         RunUntil(() => Game.playerAvailable);
         Assert.Equal(7.5f, Boy.charaPosition, 2);
         Assert.False(Find<ObjectState>("cat statue").Satisfied);
+
+        ClickFloor(-2);
+        Click(8.6f, -4.5f);
+        RunUntil(() => Boy.IsIdle() && Game.playerAvailable);
+        Assert.Equal(7.5f, Boy.charaPosition, 2);
     }
 
     [Fact]
@@ -167,12 +172,48 @@ public class Level6Tests : Level6Test
         Assert.True(second.gameObject.activeSelf);
     }
 
+    void PullTo(int note)
+    {
+        while (Find<NoteBehavior>("note").NoteIndex != note)
+        {
+            ClickBoy();
+            ClickHandle();
+            RunUntil(() => !Game.playerAvailable);
+            RunUntil(() => Game.playerAvailable);
+        }
+    }
+
+    void Move(PetController pet, float x)
+    {
+        ClickPet(pet);
+        ClickFloor(x);
+        RunUntil(() => pet.IsIdle() && !pet.GetComponent<AudioSource>().isPlaying);
+    }
+
+    // The song, right to left, is notes 0 2 4 3 2 1 2. Sung with the 0 leftmost, it is wrong.
     [Fact]
-    public void SevenSingersFlyAwayThenTheBoyLeavesByTheCatStatueAndThePetByItsExit()
+    public void SevenSingersOfTheSongFlyAwayThenTheBoyLeavesByTheCatStatueAndThePetByItsExit()
     {
         StartLevel6();
         Assert.False(Find<Collider2D>("pet exit").enabled);
-        for (int i = 0; i < 7; i++) Feed(Pet(0));
+        Feed(Pet(0));
+        PetController zero = Pet(1);
+        Move(zero, -9.5f);
+        float[] slots = { 2.6f, 1.5f, 3.7f, 7, 4.8f, 5.9f };
+        int[] notes = { 1, 2, 2, 2, 3, 4 };
+        for (int i = 0; i < 6; i++)
+        {
+            PullTo(notes[i]);
+            Feed(Pet(0));
+            Move(Pet(i + 2), slots[i]);
+        }
+        ClickBoy();
+        Click(1.2f, -4.5f);
+        RunUntil(() => Shown("direct music"));
+        RunUntil(() => Game.playerAvailable && Game.petAvailable);
+        Assert.False(Find<ObjectState>("cat statue").Satisfied);
+
+        Move(zero, 8);
         PetController[] clones = Object.FindObjectsOfType<PetController>().Where(p => p.Index > 0).ToArray();
         ClickBoy();
         Click(1.2f, -4.5f);

@@ -39,8 +39,10 @@ public class StoryboardTests : GameTest
         Run(0.2f);
         Assert.Equal(1, calls);
         Assert.False(board.cuts[2].activeSelf);
+        Press(KeyCode.S);
         Run(1.1f);
         Assert.Equal(0, bg.color.a);
+        Assert.Equal(1, calls);
     }
 
     [Fact]

@@ -48,6 +48,21 @@ public class SwitchButtonTests : Level6Test
     }
 
     [Fact]
+    public void SwitchingWithNoOneSelectableLeavesNoOneSelected()
+    {
+        StartLevel6();
+        ClickPet(Pet(0));
+        ClickChair();
+        Run(1);
+        ClickBoy();
+        ClickHandle();
+        RunUntil(() => !Game.playerAvailable && !Pet(0).IsSelectable);
+        ClickButton();
+        Run(0.1f);
+        Assert.Equal(-1, Game.GetSelectedPet());
+    }
+
+    [Fact]
     public void ButtonDoesNothingWhileTheBoyIsUnavailable()
     {
         StartLevel6();

@@ -74,6 +74,18 @@ public class WalkTests : GameTest
         Assert.InRange(Boy.charaPosition, start + 4.5f, start + 5.5f);
     }
 
+    // The stove's click waits for the walk, which ends 0.12 short of its spot: too near to step.
+    [Fact]
+    public void ObjectClickedMidWalkNearItsSpotIsUsedWhereTheWalkEnds()
+    {
+        StartIdle("Level2");
+        Click(-4.8f, Floor);
+        RunUntil(() => ClipOf(Boy) == "Walk");
+        Click(-3, -4.5f);
+        RunUntil(() => Boy.IsIdle());
+        Assert.Equal("Open", ClipOf(Find<Animator>("stove")));
+    }
+
     [Fact]
     public void IdleBoyBlinks()
     {

@@ -21,7 +21,6 @@ public static class Level4Scene
         boy.gameObject.Add<CombineTexture>(c => { c.material = material; c.index = 2; });
         PetController pet = Common.Pet(-10, -5.6f, null, boy);
         pet.GetComponent<Rigidbody2D>().gravityScale = 3;
-        Common.SwitchButton();
 
         // Falls and drops end below the pet's built height; it rests a little lower on the ground.
         Obj("ground", 0, -7.35f).Box(60, 1);
@@ -144,6 +143,8 @@ public static class Level4Scene
         });
         boy.levelManager = level;
         pet.levelManager = level;
+        // Built after the level manager, so the button's Start runs after the level's has set the pet up.
+        Common.SwitchButton();
     }
 
     static List<Sprite> Frames(string name, int count)

@@ -17,7 +17,6 @@ public static class Level5Scene
         PlayerController boy = Common.Boy(-4, null);
         PetController pet = Common.Pet(5.5f, -5.6f, null, boy);
         pet.gameObject.SetActive(false);
-        Common.SwitchButton();
         // Left of the switch button for the camera at x 4, where the story's end leaves it.
         HandController hand = Common.Hand("switch hand", 11.9f, 5.9f);
 
@@ -75,6 +74,8 @@ public static class Level5Scene
         });
         boy.levelManager = level;
         pet.levelManager = level;
+        // Built after the level manager, so the button's Start runs after the level's has set the pet up.
+        Common.SwitchButton();
     }
 
     // Three cuts over a background: the first's cloud moves and fades in, the second's face

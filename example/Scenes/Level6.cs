@@ -18,7 +18,6 @@ public static class Level6Scene
         Common.Camera();
         PlayerController boy = Common.Boy(-10, null);
         PetController pet = Common.Pet(-11, -5.7f, null, boy);
-        Common.SwitchButton();
         // The hint manager's clip starts its timer by event as the scene starts.
         GameObject hints = Obj("hints");
         hints.Anim(new RuntimeAnimatorController("Hints").State("Start", Controllers.Frame).Event("Start", 0, "StartTimer"));
@@ -120,6 +119,8 @@ public static class Level6Scene
         });
         boy.levelManager = level;
         pet.levelManager = level;
+        // Built after the level manager, so the button's Start runs after the level's has set the pet up.
+        Common.SwitchButton();
         level.player = boy;
         level.petObj = pet.gameObject;
         level.chair = chairBox;
