@@ -1,6 +1,6 @@
 // Job 22: Level 6. The handle spins the note; a pet on the chair is sucked in and spat out with a
-// singing clone; the stand makes the clones sing, seven singing the song fly away and satisfy the cat
-// statue, whose handle turns until then and which lets the boy leave after, the pet by its exit.
+// singing clone; the stand makes the clones sing, seven singing the song fly away and satisfy the
+// cat statue, whose handle turns until then and which lets the boy leave after, the pet by its exit.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -155,9 +155,7 @@ public class Level6Tests : Level6Test
         Feed(Pet(0));
         Feed(Pet(0));
         PetController first = Pet(1), second = Pet(2);
-        ClickPet(second);
-        ClickFloor(-2);
-        RunUntil(() => second.IsIdle() && !second.GetComponent<AudioSource>().isPlaying);
+        Move(second, -2);
         ClickBoy();
         Click(1.2f, -4.5f);
         RunUntil(() => Shown("direct music"));
