@@ -104,17 +104,17 @@ public class PetController : MonoBehaviour
 
 	public bool IsIdle()
 	{
-		return 0u == this.animationState || 3u == this.animationState || 7u == this.animationState;
+		return STATE_IDLE == this.animationState || STATE_BLINKING == this.animationState || STATE_SINGING == this.animationState;
 	}
 
 	public bool IsMoving()
 	{
-		return 1u == this.animationState;
+		return STATE_MOVING == this.animationState;
 	}
 
 	public bool IsJumping()
 	{
-		return 2u == this.animationState || 10u == this.animationState;
+		return STATE_JUMPING == this.animationState || STATE_JUMPING_SD == this.animationState;
 	}
 
 	public void FlipPet()
@@ -189,7 +189,7 @@ public class PetController : MonoBehaviour
 
 	public void EnterIdle()
 	{
-		if (1u == this.animationState)
+		if (STATE_MOVING == this.animationState)
 		{
 			float offsetX = (this.walkToIdleFrameOffset[1] - this.idleFrameOffset[0]) * (float)((!this.facingRight) ? -1 : 1);
 			Vector3 vector = new Vector3(offsetX, 0f, 0f);
@@ -207,7 +207,7 @@ public class PetController : MonoBehaviour
 				GameManager.instance.HandlePetFinishMoving(this.petIndex);
 			}
 		}
-		else if (this.animationState == 2u)
+		else if (this.animationState == STATE_JUMPING)
 		{
 			Vector3 position = new Vector3(this.offsetFromJumpToIdle.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromJumpToIdle.y, 0f);
 			base.transform.position += position;
@@ -215,7 +215,7 @@ public class PetController : MonoBehaviour
 			this.currentLayer = this.targetLayer;
 			GameManager.instance.HandlePetFinishMoving(this.petIndex);
 		}
-		else if (10u == this.animationState)
+		else if (STATE_JUMPING_SD == this.animationState)
 		{
 			Vector3 position2 = new Vector3(this.offsetFromJumpSDToIdle.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromJumpSDToIdle.y, 0f);
 			base.transform.position += position2;
@@ -223,7 +223,7 @@ public class PetController : MonoBehaviour
 			this.currentLayer = this.targetLayer;
 			GameManager.instance.HandlePetFinishMoving(this.petIndex);
 		}
-		else if (5u == this.animationState)
+		else if (STATE_FALLING == this.animationState)
 		{
 			Vector3 position3 = new Vector3(this.offsetFromFallToIdle.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromFallToIdle.y, 0f);
 			base.transform.position += position3;
@@ -231,7 +231,7 @@ public class PetController : MonoBehaviour
 			this.targetLayer = 0;
 			this.colliderList[0].isTrigger = false;
 		}
-		else if (4u == this.animationState)
+		else if (STATE_DROPPING == this.animationState)
 		{
 			Vector3 position4 = new Vector3(this.offsetFromDropToIdle.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromDropToIdle.y, 0f);
 			base.transform.position += position4;
@@ -239,7 +239,7 @@ public class PetController : MonoBehaviour
 			this.targetLayer = 0;
 			this.colliderList[0].isTrigger = false;
 		}
-		else if (6u == this.animationState)
+		else if (STATE_SPITTING == this.animationState)
 		{
 			Vector3 position5 = new Vector3(this.offsetFromDropToIdle.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromDropToIdle.y, 0f);
 			base.transform.position += position5;
@@ -296,7 +296,7 @@ public class PetController : MonoBehaviour
 	{
 		if (!this.IsIdle())
 		{
-			if (!GameManager.instance.isPetFreeMoveable || 1u != this.animationState)
+			if (!GameManager.instance.isPetFreeMoveable || STATE_MOVING != this.animationState)
 			{
 				return false;
 			}
@@ -305,7 +305,7 @@ public class PetController : MonoBehaviour
 		{
 			this.hint.Disable(CharacterType.Pet);
 		}
-		if (1u == this.animationState)
+		if (STATE_MOVING == this.animationState)
 		{
 			string clipName = string.Empty;
 			int frame;
@@ -348,7 +348,7 @@ public class PetController : MonoBehaviour
 		}
 		this.playerEndPos = endPos;
 		this.targetLayer = layer;
-		if (layer != this.currentLayer || (1u == this.animationState && layer != this.targetLayer))
+		if (layer != this.currentLayer || (STATE_MOVING == this.animationState && layer != this.targetLayer))
 		{
 			this.playerEndHeight = y;
 			this.jumpOffsetToDecrease = this.jumpOffset - Mathf.Abs(this.playerEndPos - currentPos);
@@ -379,7 +379,7 @@ public class PetController : MonoBehaviour
 
 	public void StopMoving()
 	{
-		if (1u == this.animationState)
+		if (STATE_MOVING == this.animationState)
 		{
 			string clipName = string.Empty;
 			int frame;
@@ -387,7 +387,7 @@ public class PetController : MonoBehaviour
 			this.offsetToBeSetAfterFinishWalking = (this.walkToIdleFrameOffset[0] - imgOffset) * (float)((!this.facingRight) ? 1 : -1);
 			if ("i" == clipName || "si" == clipName)
 			{
-				this.animationState = 0u;
+				this.animationState = STATE_IDLE;
 				if (this.currentLayer != this.targetLayer)
 				{
 					this.TriggerJumpSD();
@@ -414,7 +414,7 @@ public class PetController : MonoBehaviour
 		base.GetComponent<SpriteRenderer>().sortingOrder = this.baseSortingOrder;
 		this.animator.SetTrigger("Fall");
 		this.animator.SetBool("Walk", false);
-		this.animationState = 5u;
+		this.animationState = STATE_FALLING;
 		base.transform.eulerAngles = Vector3.zero;
 	}
 
@@ -435,7 +435,7 @@ public class PetController : MonoBehaviour
 		base.GetComponent<SpriteRenderer>().sortingOrder = this.baseSortingOrder;
 		this.animator.SetTrigger("Drop");
 		this.animator.SetBool("Walk", false);
-		this.animationState = 4u;
+		this.animationState = STATE_DROPPING;
 		base.transform.eulerAngles = Vector3.zero;
 	}
 
@@ -455,7 +455,7 @@ public class PetController : MonoBehaviour
 		base.GetComponent<SpriteRenderer>().sortingOrder = this.baseSortingOrder;
 		this.animator.SetTrigger("Spit");
 		this.animator.SetBool("Walk", false);
-		this.animationState = 6u;
+		this.animationState = STATE_SPITTING;
 		base.transform.eulerAngles = Vector3.zero;
 	}
 
@@ -463,13 +463,13 @@ public class PetController : MonoBehaviour
 	{
 		base.GetComponent<AudioSource>().Play();
 		this.animator.SetTrigger("Sing");
-		this.animationState = 7u;
+		this.animationState = STATE_SINGING;
 	}
 
 	public void StartDisappearing()
 	{
 		this.animator.SetTrigger("Disappear");
-		this.animationState = 8u;
+		this.animationState = STATE_DISAPPEARING;
 	}
 
 	public void StartShowingHint()
@@ -479,7 +479,7 @@ public class PetController : MonoBehaviour
 			return;
 		}
 		this.animator.SetTrigger("Hint");
-		this.animationState = 11u;
+		this.animationState = STATE_HINT;
 	}
 
 	private void EnableShadow()
@@ -525,7 +525,7 @@ public class PetController : MonoBehaviour
 				this.showSelectedState = false;
 			}
 		}
-		if (1u == this.animationState)
+		if (STATE_MOVING == this.animationState)
 		{
 			float distance = Mathf.Abs(this.playerEndPos - this.charaPosition);
 			if (distance <= this.walkToIdleOffset)
@@ -533,7 +533,7 @@ public class PetController : MonoBehaviour
 				this.StopMoving();
 			}
 		}
-		else if (2u == this.animationState)
+		else if (STATE_JUMPING == this.animationState)
 		{
 			string clipName = string.Empty;
 			int frame;
@@ -561,7 +561,7 @@ public class PetController : MonoBehaviour
 			}
 			base.transform.position += new Vector3(offsetX, offsetY, 0f);
 		}
-		else if (10u == this.animationState)
+		else if (STATE_JUMPING_SD == this.animationState)
 		{
 			string clipName = string.Empty;
 			int frame;
@@ -589,7 +589,7 @@ public class PetController : MonoBehaviour
 			}
 			base.transform.position += new Vector3(offsetX, offsetY, 0f);
 		}
-		else if (5u == this.animationState)
+		else if (STATE_FALLING == this.animationState)
 		{
 			string clipName = string.Empty;
 			int frame;
@@ -613,7 +613,7 @@ public class PetController : MonoBehaviour
 				}
 			}
 		}
-		else if (4u == this.animationState)
+		else if (STATE_DROPPING == this.animationState)
 		{
 			string clipName = string.Empty;
 			int frame;
@@ -637,7 +637,7 @@ public class PetController : MonoBehaviour
 				}
 			}
 		}
-		else if (6u == this.animationState)
+		else if (STATE_SPITTING == this.animationState)
 		{
 			string clipName = string.Empty;
 			int frame;
@@ -661,7 +661,7 @@ public class PetController : MonoBehaviour
 				}
 			}
 		}
-		else if (8u == this.animationState)
+		else if (STATE_DISAPPEARING == this.animationState)
 		{
 			string clipName = string.Empty;
 			int frame;
@@ -670,10 +670,10 @@ public class PetController : MonoBehaviour
 			{
 				Vector3 end = base.transform.position + new Vector3(0f, 0.3f, 0f);
 				base.StartCoroutine(this.SmoothMovement(end, 0.25f));
-				this.animationState = 9u;
+				this.animationState = STATE_VANISHING;
 			}
 		}
-		else if (11u == this.animationState)
+		else if (STATE_HINT == this.animationState)
 		{
 			string clipName = string.Empty;
 			int frame;
@@ -713,7 +713,7 @@ public class PetController : MonoBehaviour
 	private void LateUpdate()
 	{
 		SpriteRenderer spriteRenderer = base.GetComponent<SpriteRenderer>();
-		if (this.showSelectedState && this.isSelected && this.IsIdle() && this.animationState != 7u)
+		if (this.showSelectedState && this.isSelected && this.IsIdle() && this.animationState != STATE_SINGING)
 		{
 			spriteRenderer.sprite = this.selectedTexture;
 		}
@@ -731,10 +731,10 @@ public class PetController : MonoBehaviour
 
 	private void Blink()
 	{
-		if (0u == this.animationState)
+		if (STATE_IDLE == this.animationState)
 		{
 			this.animator.SetTrigger("Blink");
-			this.animationState = 3u;
+			this.animationState = STATE_BLINKING;
 		}
 		base.Invoke("Blink", UnityEngine.Random.Range(this.minBlinkTime, this.maxBlinkTime));
 	}
@@ -941,7 +941,7 @@ public class PetController : MonoBehaviour
 	private void Flip()
 	{
 		float offset = this.flipOffset;
-		if (1u == this.animationState)
+		if (STATE_MOVING == this.animationState)
 		{
 			string clipName = string.Empty;
 			int frame;
@@ -983,13 +983,13 @@ public class PetController : MonoBehaviour
 	private void TriggerIdle()
 	{
 		this.animator.SetBool("Walk", false);
-		this.animationState = 0u;
+		this.animationState = STATE_IDLE;
 	}
 
 	private void TriggerWalk()
 	{
 		this.animator.SetBool("Walk", true);
-		this.animationState = 1u;
+		this.animationState = STATE_MOVING;
 	}
 
 	private void TriggerJump()
@@ -997,7 +997,7 @@ public class PetController : MonoBehaviour
 		base.GetComponent<Rigidbody2D>().gravityScale = 0f;
 		base.GetComponent<SpriteRenderer>().sortingOrder = 0;
 		this.animator.SetTrigger("Jump");
-		this.animationState = 2u;
+		this.animationState = STATE_JUMPING;
 	}
 
 	private void TriggerJumpSD()
@@ -1005,7 +1005,7 @@ public class PetController : MonoBehaviour
 		base.GetComponent<Rigidbody2D>().gravityScale = 0f;
 		base.GetComponent<SpriteRenderer>().sortingOrder = 0;
 		this.animator.SetTrigger("JumpSD");
-		this.animationState = 10u;
+		this.animationState = STATE_JUMPING_SD;
 	}
 
 	private void UpdateColliderPosition()
