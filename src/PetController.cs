@@ -191,9 +191,8 @@ public class PetController : MonoBehaviour
 	{
 		if (STATE_MOVING == this.animationState)
 		{
-			float offsetX = (this.walkToIdleFrameOffset[1] - this.idleFrameOffset[0]) * (float)((!this.facingRight) ? -1 : 1);
-			Vector3 vector = new Vector3(offsetX, 0f, 0f);
-			base.transform.position += vector;
+			float offsetX = (this.walkToIdleFrameOffset[1] - this.idleFrameOffset[0]) * ((!this.facingRight) ? -1 : 1);
+			base.transform.position += new Vector3(offsetX, 0f, 0f);
 			this.SetColliderOffset(offsetX);
 			if (this.hasNewTarget)
 			{
@@ -209,40 +208,35 @@ public class PetController : MonoBehaviour
 		}
 		else if (this.animationState == STATE_JUMPING)
 		{
-			Vector3 position = new Vector3(this.offsetFromJumpToIdle.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromJumpToIdle.y, 0f);
-			base.transform.position += position;
+			base.transform.position += new Vector3(this.offsetFromJumpToIdle.x * ((!this.facingRight) ? -1 : 1), this.offsetFromJumpToIdle.y, 0f);
 			this.lastJumpFrame = -1f;
 			this.currentLayer = this.targetLayer;
 			GameManager.instance.HandlePetFinishMoving(this.petIndex);
 		}
 		else if (STATE_JUMPING_SD == this.animationState)
 		{
-			Vector3 position2 = new Vector3(this.offsetFromJumpSDToIdle.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromJumpSDToIdle.y, 0f);
-			base.transform.position += position2;
+			base.transform.position += new Vector3(this.offsetFromJumpSDToIdle.x * ((!this.facingRight) ? -1 : 1), this.offsetFromJumpSDToIdle.y, 0f);
 			this.lastJumpFrame = -1f;
 			this.currentLayer = this.targetLayer;
 			GameManager.instance.HandlePetFinishMoving(this.petIndex);
 		}
 		else if (STATE_FALLING == this.animationState)
 		{
-			Vector3 position3 = new Vector3(this.offsetFromFallToIdle.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromFallToIdle.y, 0f);
-			base.transform.position += position3;
+			base.transform.position += new Vector3(this.offsetFromFallToIdle.x * ((!this.facingRight) ? -1 : 1), this.offsetFromFallToIdle.y, 0f);
 			this.currentLayer = 0;
 			this.targetLayer = 0;
 			this.colliderList[0].isTrigger = false;
 		}
 		else if (STATE_DROPPING == this.animationState)
 		{
-			Vector3 position4 = new Vector3(this.offsetFromDropToIdle.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromDropToIdle.y, 0f);
-			base.transform.position += position4;
+			base.transform.position += new Vector3(this.offsetFromDropToIdle.x * ((!this.facingRight) ? -1 : 1), this.offsetFromDropToIdle.y, 0f);
 			this.currentLayer = 0;
 			this.targetLayer = 0;
 			this.colliderList[0].isTrigger = false;
 		}
 		else if (STATE_SPITTING == this.animationState)
 		{
-			Vector3 position5 = new Vector3(this.offsetFromDropToIdle.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromDropToIdle.y, 0f);
-			base.transform.position += position5;
+			base.transform.position += new Vector3(this.offsetFromDropToIdle.x * ((!this.facingRight) ? -1 : 1), this.offsetFromDropToIdle.y, 0f);
 			this.currentLayer = 0;
 			this.targetLayer = 0;
 			this.colliderList[0].isTrigger = true;
@@ -261,15 +255,13 @@ public class PetController : MonoBehaviour
 	public void EnterFall()
 	{
 		base.transform.position += new Vector3(this.offsetToBeSetAfterFinishWalking, 0f, 0f);
-		Vector3 position = new Vector3(this.offsetFromIdleToFall.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromIdleToFall.y, 0f);
-		base.transform.position += position;
+		base.transform.position += new Vector3(this.offsetFromIdleToFall.x * ((!this.facingRight) ? -1 : 1), this.offsetFromIdleToFall.y, 0f);
 	}
 
 	public void EnterDrop()
 	{
 		base.transform.position += new Vector3(this.offsetToBeSetAfterFinishWalking, 0f, 0f);
-		Vector3 position = new Vector3(this.offsetFromIdleToDrop.x * (float)((!this.facingRight) ? -1 : 1), this.offsetFromIdleToDrop.y, 0f);
-		base.transform.position += position;
+		base.transform.position += new Vector3(this.offsetFromIdleToDrop.x * ((!this.facingRight) ? -1 : 1), this.offsetFromIdleToDrop.y, 0f);
 	}
 
 	public void EnterWalkToIdle()
@@ -287,9 +279,8 @@ public class PetController : MonoBehaviour
 	public void EnterLevel(bool fromLeft)
 	{
 		float x = (!fromLeft) ? (this.levelManager.playerMaxPos + this.initiatePositionOffset) : (this.levelManager.playerMinPos - this.initiatePositionOffset);
-		Vector2 vector = new Vector2((!fromLeft) ? (this.maxPos - 1f) : (this.minPos + 1f), 0f);
 		base.transform.position = new Vector3(x, base.transform.position.y, base.transform.position.z);
-		this.StartMoving(vector, this.currentLayer, false);
+		this.StartMoving(new Vector2((!fromLeft) ? (this.maxPos - 1f) : (this.minPos + 1f), 0f), this.currentLayer, false);
 	}
 
 	public bool StartMoving(Vector2 targetPos, int layer = 0, bool breakLimitation = false)
@@ -355,7 +346,7 @@ public class PetController : MonoBehaviour
 			this.jumpSDOffsetToDecrease = this.jumpSDOffset - Mathf.Abs(this.playerEndPos - currentPos);
 			if (this.jumpSDOffsetToDecrease < 0f)
 			{
-				this.playerEndPos -= this.jumpSDOffset * (float)((endPos <= currentPos) ? -1 : 1);
+				this.playerEndPos -= this.jumpSDOffset * ((endPos <= currentPos) ? -1 : 1);
 				if (this.IsIdle())
 				{
 					this.TriggerWalk();
@@ -384,7 +375,7 @@ public class PetController : MonoBehaviour
 			string clipName = string.Empty;
 			int frame;
 			float imgOffset = this.GetImgOffset(out clipName, out frame);
-			this.offsetToBeSetAfterFinishWalking = (this.walkToIdleFrameOffset[0] - imgOffset) * (float)((!this.facingRight) ? 1 : -1);
+			this.offsetToBeSetAfterFinishWalking = (this.walkToIdleFrameOffset[0] - imgOffset) * ((!this.facingRight) ? 1 : -1);
 			if ("i" == clipName || "si" == clipName)
 			{
 				this.animationState = STATE_IDLE;
@@ -409,7 +400,7 @@ public class PetController : MonoBehaviour
 		string clipName = string.Empty;
 		int frame;
 		float imgOffset = this.GetImgOffset(out clipName, out frame);
-		this.offsetToBeSetAfterFinishWalking = (this.idleFrameOffset[0] - imgOffset) * (float)((!this.facingRight) ? 1 : -1);
+		this.offsetToBeSetAfterFinishWalking = (this.idleFrameOffset[0] - imgOffset) * ((!this.facingRight) ? 1 : -1);
 		this.colliderList[0].isTrigger = true;
 		base.GetComponent<SpriteRenderer>().sortingOrder = this.baseSortingOrder;
 		this.animator.SetTrigger("Fall");
@@ -430,7 +421,7 @@ public class PetController : MonoBehaviour
 		string clipName = string.Empty;
 		int frame;
 		float imgOffset = this.GetImgOffset(out clipName, out frame);
-		this.offsetToBeSetAfterFinishWalking = (this.idleFrameOffset[0] - imgOffset) * (float)((!this.facingRight) ? 1 : -1);
+		this.offsetToBeSetAfterFinishWalking = (this.idleFrameOffset[0] - imgOffset) * ((!this.facingRight) ? 1 : -1);
 		this.colliderList[0].isTrigger = true;
 		base.GetComponent<SpriteRenderer>().sortingOrder = this.baseSortingOrder;
 		this.animator.SetTrigger("Drop");
@@ -451,7 +442,7 @@ public class PetController : MonoBehaviour
 		string clipName = string.Empty;
 		int frame;
 		float imgOffset = this.GetImgOffset(out clipName, out frame);
-		this.offsetToBeSetAfterFinishWalking = (this.idleFrameOffset[0] - imgOffset) * (float)((!this.facingRight) ? 1 : -1);
+		this.offsetToBeSetAfterFinishWalking = (this.idleFrameOffset[0] - imgOffset) * ((!this.facingRight) ? 1 : -1);
 		base.GetComponent<SpriteRenderer>().sortingOrder = this.baseSortingOrder;
 		this.animator.SetTrigger("Spit");
 		this.animator.SetBool("Walk", false);
@@ -541,11 +532,11 @@ public class PetController : MonoBehaviour
 			float heightToGo = this.playerEndHeight - this.charaHeight - this.jumpHeightOffset[2];
 			float offsetY = 0f;
 			float offsetX = 0f;
-			if (this.lastJumpFrame == (float)frame)
+			if (this.lastJumpFrame == frame)
 			{
 				return;
 			}
-			this.lastJumpFrame = (float)frame;
+			this.lastJumpFrame = frame;
 			if (frame == 4)
 			{
 				offsetY = heightToGo * this.jumpHeightOffset[0] / this.jumpHeightOffset[1];
@@ -557,7 +548,7 @@ public class PetController : MonoBehaviour
 			if (this.jumpOffsetToDecrease > 0f && frame > 1)
 			{
 				offsetX = -this.jumpOffsetToDecrease * ((this.jumpFrameOffset[frame - 1] - this.jumpFrameOffset[frame - 2]) / this.jumpOffset);
-				offsetX *= (float)((!this.facingRight) ? -1 : 1);
+				offsetX *= ((!this.facingRight) ? -1 : 1);
 			}
 			base.transform.position += new Vector3(offsetX, offsetY, 0f);
 		}
@@ -569,11 +560,11 @@ public class PetController : MonoBehaviour
 			float heightToGo = this.playerEndHeight - this.charaHeight - this.jumpHeightOffset[2];
 			float offsetY = 0f;
 			float offsetX = 0f;
-			if (this.lastJumpFrame == (float)frame)
+			if (this.lastJumpFrame == frame)
 			{
 				return;
 			}
-			this.lastJumpFrame = (float)frame;
+			this.lastJumpFrame = frame;
 			if (frame == 4)
 			{
 				offsetY = heightToGo * this.jumpHeightOffset[0] / this.jumpHeightOffset[1];
@@ -585,7 +576,7 @@ public class PetController : MonoBehaviour
 			if (this.jumpSDOffsetToDecrease > 0f && frame > 1)
 			{
 				offsetX = -this.jumpSDOffsetToDecrease * ((this.jumpSDFrameOffset[frame - 1] - this.jumpSDFrameOffset[frame - 2]) / this.jumpSDOffset);
-				offsetX *= (float)((!this.facingRight) ? -1 : 1);
+				offsetX *= ((!this.facingRight) ? -1 : 1);
 			}
 			base.transform.position += new Vector3(offsetX, offsetY, 0f);
 		}
@@ -844,7 +835,7 @@ public class PetController : MonoBehaviour
 		AnimatorStateInfo currentAnimatorStateInfo = this.animator.GetCurrentAnimatorStateInfo(0);
 		AnimatorClipInfo[] currentAnimatorClipInfo = this.animator.GetCurrentAnimatorClipInfo(0);
 		float progress = currentAnimatorStateInfo.normalizedTime;
-		progress -= (float)((int)progress);
+		progress -= (int)progress;
 		string clipName = string.Empty;
 		if (currentAnimatorClipInfo.Length > 0)
 		{
@@ -925,7 +916,7 @@ public class PetController : MonoBehaviour
 		}
 		if (list != null)
 		{
-			frame = (int)Mathf.Floor((float)frameCount * progress);
+			frame = (int)Mathf.Floor(frameCount * progress);
 			if (frame < list.Count)
 			{
 				offset = list[frame];
@@ -946,7 +937,7 @@ public class PetController : MonoBehaviour
 			string clipName = string.Empty;
 			int frame;
 			float imgOffset = this.GetImgOffset(out clipName, out frame);
-			offset = 2f * imgOffset * (float)((!this.facingRight) ? -1 : 1);
+			offset = 2f * imgOffset * ((!this.facingRight) ? -1 : 1);
 		}
 		this.facingRight = !this.facingRight;
 		Vector3 localScale = base.transform.localScale;
@@ -962,8 +953,8 @@ public class PetController : MonoBehaviour
 	private void SetPositionLimitation()
 	{
 		int sign = (!this.facingRight) ? -1 : 1;
-		this.minPos = this.levelManager.petMinPos + this.idleFrameOffset[0] * (float)sign;
-		this.maxPos = this.levelManager.petMaxPos + this.idleFrameOffset[0] * (float)sign;
+		this.minPos = this.levelManager.petMinPos + this.idleFrameOffset[0] * sign;
+		this.maxPos = this.levelManager.petMaxPos + this.idleFrameOffset[0] * sign;
 		if (!this.facingRight)
 		{
 			this.minPos -= this.flipOffset;
@@ -977,7 +968,7 @@ public class PetController : MonoBehaviour
 		int frame;
 		int sign = (!this.facingRight) ? -1 : 1;
 		float imgOffset = this.GetImgOffset(out clipName, out frame);
-		return spritePos + imgOffset * (float)sign;
+		return spritePos + imgOffset * sign;
 	}
 
 	private void TriggerIdle()
@@ -1013,11 +1004,10 @@ public class PetController : MonoBehaviour
 		string clipName = string.Empty;
 		int frame;
 		float imgOffset = this.GetImgOffset(out clipName, out frame);
-		Vector2 vector = new Vector2(imgOffset - this.idleFrameOffset[0], 0f);
+		Vector2 offset = new Vector2(imgOffset - this.idleFrameOffset[0], 0f);
 		for (int i = 0; i < this.colliderList.Count; i++)
 		{
-			BoxCollider2D boxCollider2D = this.colliderList[i];
-			boxCollider2D.offset = this.walkColliderOffsets[i] + vector;
+			this.colliderList[i].offset = this.walkColliderOffsets[i] + offset;
 		}
 	}
 
@@ -1025,8 +1015,7 @@ public class PetController : MonoBehaviour
 	{
 		for (int i = 0; i < this.colliderList.Count; i++)
 		{
-			BoxCollider2D boxCollider2D = this.colliderList[i];
-			boxCollider2D.offset -= new Vector2(offset * (float)((!this.facingRight) ? -1 : 1), 0f);
+			this.colliderList[i].offset -= new Vector2(offset * ((!this.facingRight) ? -1 : 1), 0f);
 		}
 	}
 
