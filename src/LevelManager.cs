@@ -85,7 +85,7 @@ public abstract class LevelManager : MonoBehaviour {
 
 		fadeInAudioList = new List< AudioSource >();
 		fadeOutAudioList = new List< AudioSource >();
-		audioFadeRatio = 1.0f / 2.0f;
+		audioFadeRatio = 1.0f / AUDIO_FADE_TIME;
 	}
 
 	protected virtual void Update()

@@ -117,14 +117,14 @@ public class WallPaintingBehavior : MonoBehaviour {
 			if (!isLastPainting) {
 				if (asFadeInOut.isPlaying) {
 					if ( isReverse && asFadeInOut.volume > 0) {
-						asFadeInOut.volume -= 1f * Time.deltaTime;
+						asFadeInOut.volume -= VOLUM_RATIO * Time.deltaTime;
 						if (asFadeInOut.volume <= 0) {
 							asFadeInOut.Stop();
 							lm.RemoveSound(asFadeInOut);
 						}
 					}
 					else if (!isReverse && asFadeInOut.volume < 1) {
-						asFadeInOut.volume += 1f * Time.deltaTime;
+						asFadeInOut.volume += VOLUM_RATIO * Time.deltaTime;
 					}
 				}else {
 					if (!isReverse) {
