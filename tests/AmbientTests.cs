@@ -1,4 +1,4 @@
-// Job 26: the ambient behaviours, those of Level 2 in its scene and the others each on an
+// The ambient behaviours, those of Level 2 in its scene and the others each on an
 // object built here, doing over frames what its code says.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 24: blend modes. BlendModeEffect swaps in the material for its object type and render
+// Blend modes. BlendModeEffect swaps in the material for its object type and render
 // mode, carrying texture and tint, and puts back the grab material when disabled.
 using BlendModes;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 1: boot. One GameManager survives every load, the progress loads, the window stays 4:3.
+// Boot. One GameManager survives every load, the progress loads, the window stays 4:3.
 using UnityEngine;
 using Xunit;
 

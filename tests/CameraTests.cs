@@ -1,4 +1,4 @@
-// Job 11: the camera follows the boy inside the level's limits, moves on request and shakes.
+// The camera follows the boy inside the level's limits, moves on request and shakes.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 14: the demo's end. Its parts fade in on their delays; from 7.5 s a click goes back to
+// The demo's end. Its parts fade in on their delays; from 7.5 s a click goes back to
 // the intro menu, which then opens every button.
 using UnityEngine;
 using Xunit;

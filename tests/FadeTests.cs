@@ -1,4 +1,4 @@
-// Job 12: the screen fader and the splash that fades out and loads a scene.
+// The screen fader and the splash that fades out and loads a scene.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 10: hints in Level 6. The scene's timer makes the boy or pet 0 play Hint 5 s in and the bulb
+// Hints in Level 6. The scene's timer makes the boy or pet 0 play Hint 5 s in and the bulb
 // shows over it, clickable once flashing; StartShowingBulb holds the boy with the exclamation
 // mark; moving or selecting hides the hint. The hand bobs over a character once, or in place.
 using UnityEngine;

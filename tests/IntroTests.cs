@@ -1,4 +1,4 @@
-// Job 13: the intro menu. The parts appear from 8 s with the music, open buttons take clicks
+// The intro menu. The parts appear from 8 s with the music, open buttons take clicks
 // from 17 s, locked ones stay dimmed, and a click leaves for that button's level.
 using UnityEngine;
 using Xunit;

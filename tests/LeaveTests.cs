@@ -1,4 +1,4 @@
-// Job 6: leaving a level. An exit leaves when its target is satisfied or it has none; leaving
+// Leaving a level. An exit leaves when its target is satisfied or it has none; leaving
 // saves the progress when higher, fades the level's audio and goes through the loading scene
 // to the next level.
 using UnityEngine;

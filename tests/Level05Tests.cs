@@ -1,4 +1,4 @@
-// Job 17: Level 0.5. A painting turns while the idle boy stays under it; the fourth turns the
+// Level 0.5. A painting turns while the idle boy stays under it; the fourth turns the
 // sun, which opens the door to Level 2.
 using System.Linq;
 using UnityEngine;

@@ -1,5 +1,5 @@
-// Job 16: Level 0. The opening movie and the fall, the ghost leading the boy to the crow, the
-// spike kicked away, the lamp and the tower movie, and the door that lets him out (job 6's
+// Level 0. The opening movie and the fall, the ghost leading the boy to the crow, the
+// spike kicked away, the lamp and the tower movie, and the door that lets him out (the
 // center exit) to Level0.5.
 using UnityEngine;
 using Xunit;

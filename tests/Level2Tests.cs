@@ -1,4 +1,4 @@
-// Job 18: Level 2. The handle lowers and raises the lantern's chain, the dials unlock the door,
+// Level 2. The handle lowers and raises the lantern's chain, the dials unlock the door,
 // the clock shows the time of day and the ticker swings, the lantern going out is heard once.
 using System;
 using UnityEngine;

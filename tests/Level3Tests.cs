@@ -1,4 +1,4 @@
-// Job 19: Level 3. The door moon names a painting; leaving on its side lights its candle, the
+// Level 3. The door moon names a painting; leaving on its side lights its candle, the
 // wrong side restarts the level, four right ones open the door to Level 5.
 using System.Linq;
 using UnityEngine;

@@ -1,7 +1,7 @@
-// Job 20: Level 4. The pet's layer sets its gravity and movement; enemy triggers open drawers
+// Level 4. The pet's layer sets its gravity and movement; enemy triggers open drawers
 // with a bird or a thorn; a hit drops the pet; the boy closes open drawers; in the light the pet
-// falls unless the still boy's shadow covers it; the horn clears the level. Job 6: the pet's exit.
-// Job 8: the stool and ledge show each other on landing, so the pet climbs again after a drop.
+// falls unless the still boy's shadow covers it; the horn clears the level. The pet's exit.
+// The stool and ledge show each other on landing, so the pet climbs again after a drop.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 21: Level 5. The boy appears after the upstairs animation; the wind flickers the candles
+// Level 5. The boy appears after the upstairs animation; the wind flickers the candles
 // and its second gust drops the wood, as does a click, but not while the story plays; the broken
 // stuff plays the story (S skips it), whose end brings the pet, the switch button and the hand.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 22: Level 6. The handle spins the note; a pet on the chair is sucked in and spat out with a
+// Level 6. The handle spins the note; a pet on the chair is sucked in and spat out with a
 // singing clone; the stand makes the clones sing, seven singing the song fly away and satisfy the
 // cat statue, whose handle turns until then and which lets the boy leave after, the pet by its exit.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 15: the loading scene. A brown background, the boy disabled, the climb mirrored when the
+// The loading scene. A brown background, the boy disabled, the climb mirrored when the
 // level left asks for reverseUpstairs.
 using UnityEngine;
 using Xunit;

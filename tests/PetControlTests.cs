@@ -1,4 +1,4 @@
-// Job 8: pet control in Level 6. Clicking an idle pet selects it (the topmost one where pets
+// Pet control in Level 6. Clicking an idle pet selects it (the topmost one where pets
 // overlap), clicks then walk it inside its limits unless that way is disabled, a PetClickHandler
 // makes it jump to that layer and answers on landing, and clicking the boy takes control back.
 using UnityEngine;

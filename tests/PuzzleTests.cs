@@ -1,4 +1,4 @@
-// Job 4: object puzzles. Level 2's dials, lock, lantern and glow, stove and wolf tail; Level 3's
+// Object puzzles. Level 2's dials, lock, lantern and glow, stove and wolf tail; Level 3's
 // door and its moon.
 using UnityEngine;
 using Xunit;

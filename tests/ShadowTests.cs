@@ -1,4 +1,4 @@
-// Job 25: shadows and shader feeds, in Level 4. PlayerShadowBehavior follows and mirrors the
+// Shadows and shader feeds, in Level 4. PlayerShadowBehavior follows and mirrors the
 // boy and picks the shadow sprite for his clip and frame; CombineTexture feeds the wall material
 // the sprite's texture, position ratios, flip and the boy's frame offset, or clears it out of range.
 using System.Collections.Generic;

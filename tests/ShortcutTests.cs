@@ -1,4 +1,4 @@
-// Job 7: shortcut keys load build indexes 0-5; M toggles the control mode.
+// Shortcut keys load build indexes 0-5; M toggles the control mode.
 using UnityEngine;
 using Xunit;
 

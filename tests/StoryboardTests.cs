@@ -1,4 +1,4 @@
-// Job 23: the storyboard, in Level 5 (its manager holds one; nothing in the game plays it yet).
+// The storyboard, in Level 5 (its manager holds one; nothing in the game plays it yet).
 // Play fades the background in, shows the cuts in order for their lengths, calls back and fades
 // out; S skips; the parts move, fade and swap sprites on time, the puppet fading the old sprite.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 9: the switch button in Level 6. A click shrinks the front button and 0.1 s later hands
+// The switch button in Level 6. A click shrinks the front button and 0.1 s later hands
 // control to the next selectable pet or the boy; it does nothing while the other side is
 // unavailable or the appear animation plays, and it stays put on screen as the camera moves.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 5: thinking, with or without a thought bubble.
+// Thinking, with or without a thought bubble.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 3: using an object: a click on a ClickHandler walks the boy to it and runs it.
+// Using an object: a click on a ClickHandler walks the boy to it and runs it.
 using UnityEngine;
 using Xunit;
 

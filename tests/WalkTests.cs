@@ -1,4 +1,4 @@
-// Job 2: walking the boy with clicks on the floor of Level 2.
+// Walking the boy with clicks on the floor of Level 2.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
