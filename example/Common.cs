@@ -115,8 +115,7 @@ public static class Common
     {
         GameObject leave = Obj("pet leave", x + 0.5f, y, active: false);
         leave.Art(2.4f, 2.2f, 3);
-        leave.Anim(new RuntimeAnimatorController("PetLeave").State("Begin", Controllers.Frame)
-            .State("Leave", 12 * Controllers.Frame, false, new PetLeaveBehavior()).After("Begin", "Leave"));
+        leave.Anim(Controllers.Leave("PetLeave", new PetLeaveBehavior()));
         GameObject edge = Obj("pet edge", x + 0.5f, y);
         edge.Box(0.5f, 2, 0, 0, true);
         GameObject exit = Obj("pet exit", x, y, layer: Build.PetBackgroundObject);

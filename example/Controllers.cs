@@ -80,4 +80,8 @@ public static class Controllers
     public static RuntimeAnimatorController OneShot(string name, string trigger, float length, params StateMachineBehaviour[] behaviours) =>
         new RuntimeAnimatorController(name).State("Idle", Frame, true).State(name, length, false, behaviours)
             .On("Idle", name, trigger).After(name, "Idle");
+
+    // A leave animation: its second state runs the behaviour.
+    public static RuntimeAnimatorController Leave(string name, StateMachineBehaviour behaviour) =>
+        new RuntimeAnimatorController(name).State("Begin", Frame).State("Leave", 12 * Frame, false, behaviour).After("Begin", "Leave");
 }

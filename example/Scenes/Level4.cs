@@ -119,7 +119,7 @@ public static class Level4Scene
         // The door, open to both once the horn is satisfied.
         GameObject boyLeave = Obj("boy leave", 10, -4.2f, active: false);
         boyLeave.Art(5.72f, 5.4f, 5);
-        boyLeave.Anim(Leave("BoyLeave", new LeaveBehavior()));
+        boyLeave.Anim(Controllers.Leave("BoyLeave", new LeaveBehavior()));
         EdgeDetectorBehavior boyEdge = Detector("boy edge", 10, -4.2f, 0.5f, 4, boy.gameObject);
         GameObject door = Obj("door", 9, -4.5f, layer: BackgroundObject);
         door.Circle(1, false).isTrigger = true;
@@ -167,11 +167,6 @@ public static class Level4Scene
         new RuntimeAnimatorController(name).State("Grow", grow * Controllers.Frame).State(stay, Controllers.Frame, true)
             .State("Disappear", gone * Controllers.Frame, false, onGone).State("Gone", Controllers.Frame, true)
             .After("Grow", stay).On("Any", "Disappear", "Disappear").After("Disappear", "Gone");
-
-    // A leave animation: its second state runs the behaviour.
-    static RuntimeAnimatorController Leave(string name, StateMachineBehaviour behaviour) =>
-        new RuntimeAnimatorController(name).State("Begin", Controllers.Frame).State("Leave", 12 * Controllers.Frame, false, behaviour)
-            .After("Begin", "Leave");
 
     static EdgeDetectorBehavior Detector(string name, float x, float y, float w, float h, GameObject watched)
     {
